@@ -15,7 +15,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using System.IO.Ports;
-using Telerik.Windows.Data;
 using NorlaDor.Properties;
 using System.Globalization;
 using System.Text;
