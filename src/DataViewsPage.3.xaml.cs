@@ -214,6 +214,7 @@ namespace NorlaDor
                 MainChart.BackColor = Color.White;
                 MainChart.SaveImage(stream, ImageFormat.Bmp);
                 MainChart.BackColor = Color.Transparent;
+                stream.Position = 0;
 
                 System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(stream);
                 System.Windows.Clipboard.SetDataObject(bitmap);
@@ -232,12 +233,11 @@ namespace NorlaDor
 
                 objeventSave.Reset();
 
-                if (App.deviceNo == "7750")
+                if (dataGrid.DataSource == QuamerixDataCollectionH)
                 {
                     objThread1 = new Thread(new ParameterizedThreadStart(threadcallsaveH));
                 }
-
-                if (App.deviceNo == "8800" || App.deviceNo == "9800")
+                else
                 {
                     objThread1 = new Thread(new ParameterizedThreadStart(threadcallsave));
                 }

@@ -98,15 +98,7 @@ namespace NorlaDor
 		}
 		private void SaveAsButton_Click(object sender, RoutedEventArgs e)
 		{
-			jobDescription = LocationList.Text;
-			objevent.Reset();
-
-			Thread thread = new Thread(threadcall);
-			thread.CurrentUICulture = new CultureInfo("en-US");
-			thread.CurrentCulture = new CultureInfo("en-US");
-			thread.Priority = ThreadPriority.Highest;
-			thread.Start();
-			objevent.WaitOne(-1);
+			SaveAsFile();
 		}
 		private void threadcall(object dd)
 		{

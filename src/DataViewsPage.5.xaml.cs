@@ -158,9 +158,9 @@ namespace NorlaDor
                             //for the data point itself
                             for (int i = 0; i < itemsDataCollection.Length; i++)
                             {
-                                // Each row has twelve cells in fixed order: job number, date text,
-                                // Rh, Tair, Tdew, TsIR, Ts, Enthalpy, AbsHumidity, VapourPressure,
-                                // Tdiff, SerialNo. JobNumber is read through Value; if that read
+                                // Each row has fourteen cells in fixed order: job number, date
+                                // text, Rel, Wme, Rh, Tair, Tdew, TsIR, Ts, Enthalpy, AbsHumidity,
+                                // VapourPressure, Tdiff, SerialNo. JobNumber is read through Value; if that read
                                 // throws, the exception reaches the catch before any file is
                                 // opened. ','.ToString(ci) always yields a plain comma, because
                                 // formatting a char ignores culture.
@@ -168,7 +168,7 @@ namespace NorlaDor
                                 // A missing date still gets its comma from the line after this
                                 // block, so the cell stays empty instead of shifting later values
                                 // left. Job 12 with no date starts its row as "12,," and then the
-                                // Rh value.
+                                // Rel value.
                                 if (itemsDataCollection[i].DATETIMEInStringFormat != null)
                                 {
                                     // The date property is text already prepared by the data
@@ -178,8 +178,10 @@ namespace NorlaDor
                                 // This separator is written on both paths, so every row keeps the
                                 // same cell count whether or not it has a date.
                                 sb.Append(','.ToString(ci));
-                                // From here each measured value gets its own comma; Rh is cell 2
-                                // in this layout.
+                                // From here each measured value gets its own comma; Rel is cell 2
+                                // in this layout, as in the header row.
+                                sb.Append((itemsDataCollection[i].Rel.ToString(ci))).Append(','.ToString(ci));
+                                sb.Append((itemsDataCollection[i].Wme.ToString(ci))).Append(','.ToString(ci));
                                 sb.Append((itemsDataCollection[i].Rh.ToString(ci))).Append(','.ToString(ci));
                                 sb.Append((itemsDataCollection[i].Tair.ToString(ci))).Append(','.ToString(ci));
                                 sb.Append((itemsDataCollection[i].Tdew.ToString(ci))).Append(','.ToString(ci));
@@ -188,7 +190,7 @@ namespace NorlaDor
                                 sb.Append((itemsDataCollection[i].Enthalpy.ToString(ci))).Append(','.ToString(ci));
                                 sb.Append((itemsDataCollection[i].AbsHumidity.ToString(ci))).Append(','.ToString(ci));
                                 sb.Append((itemsDataCollection[i].VapourPressure.ToString(ci))).Append(','.ToString(ci));
-                                // Tdiff is cell 10, and its comma leaves room for the serial
+                                // Tdiff is cell 12, and its comma leaves room for the serial
                                 // number that ends the row.
                                 sb.Append((itemsDataCollection[i].Tdiff.ToString(ci))).Append(','.ToString(ci));
                                 // SerialNo closes the row with a line break and no trailing comma,
@@ -880,10 +882,11 @@ namespace NorlaDor
             }
             else
             {
-                // Every device number other than 8800, 9800 or 7750 ends up in this group, where
-                // only the two CSV import types are handled. When neither matches, the method
-                // returns without a dialog and without calling objevent.Set().
-                if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                // Every device number other than 8800, 9800 or 7750 ends up in this group. An
+                // H2CsvFile import takes the H2 export below; every other document, including
+                // one that did not come from a CSV file, takes the MMS export, so objevent is
+                // always set.
+                if (!(App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile"))
                 {
                     // The try covers the dialog through the file close.
                     try

@@ -1209,33 +1209,33 @@ namespace NorlaDor
 
         private bool openFile(string filename)
         {            
-            string[] lines = System.IO.File.ReadAllLines(filename);
-            int columns = lines[1].Split(',').Length;
-            if (columns <= 13)
-            {
-                GrpahCurrentResultsMenu.IsEnabled = true;
-                App.fromCsvFile = true;
-                App.MMS2CsvFile = "H2CsvFile";
-                quamerixDevice.SetDatalistH(dataViewsPage.QuamerixDataCollectionH);
-                dataViewsPage.dataGrid.DataSource = dataViewsPage.QuamerixDataCollectionH;
-                string[] datarow = QuamerixDataH.ColumnsHeadersH.Split(',');
-                dataViewsPage.QuamerixDataCollectionH.Clear();
-            }
-            if (columns >= 14)
-            {
-                GrpahCurrentResultsMenu.IsEnabled = true;
-                App.MMS2CsvFile = "MMS2CsvFile";
-                App.fromCsvFile = true;
-                quamerixDevice.SetDatalist(dataViewsPage.QuamerixDataCollection);
-                dataViewsPage.dataGrid.DataSource = dataViewsPage.QuamerixDataCollection;
-                string[] datarow = QuamerixData.ColumnsHeaders.Split(',');
-                dataViewsPage.QuamerixDataCollection.Clear();
-            }
-            string deviceLocation = String.Empty;
-            string deviceTimeStr = String.Empty;
-            bool metric = true;
             try
             {
+                string[] lines = System.IO.File.ReadAllLines(filename);
+                int columns = lines[1].Split(',').Length;
+                if (columns <= 13)
+                {
+                    GrpahCurrentResultsMenu.IsEnabled = true;
+                    App.fromCsvFile = true;
+                    App.MMS2CsvFile = "H2CsvFile";
+                    quamerixDevice.SetDatalistH(dataViewsPage.QuamerixDataCollectionH);
+                    dataViewsPage.dataGrid.DataSource = dataViewsPage.QuamerixDataCollectionH;
+                    string[] datarow = QuamerixDataH.ColumnsHeadersH.Split(',');
+                    dataViewsPage.QuamerixDataCollectionH.Clear();
+                }
+                if (columns >= 14)
+                {
+                    GrpahCurrentResultsMenu.IsEnabled = true;
+                    App.MMS2CsvFile = "MMS2CsvFile";
+                    App.fromCsvFile = true;
+                    quamerixDevice.SetDatalist(dataViewsPage.QuamerixDataCollection);
+                    dataViewsPage.dataGrid.DataSource = dataViewsPage.QuamerixDataCollection;
+                    string[] datarow = QuamerixData.ColumnsHeaders.Split(',');
+                    dataViewsPage.QuamerixDataCollection.Clear();
+                }
+                string deviceLocation = String.Empty;
+                string deviceTimeStr = String.Empty;
+                bool metric = true;
 
                 if (columns <= 13)
                 {
@@ -1776,6 +1776,11 @@ namespace NorlaDor
             string[] columnHeadersH = QuamerixDataH.ColumnsHeadersH.Split(',');
 
             deviceserialNO = App.deviceNo;
+            if (!App.IsDeviceConnected && dataViewsPage.dataGrid.DataSource == dataViewsPage.QuamerixDataCollection)
+            {
+                changeCSVHdr(dewPointColumnHeader);
+                return;
+            }
             if (deviceserialNO == "8800" || deviceserialNO == "9800")
             {
                 dataViewsPage.dataGrid.ColumnHeadersHeight = 65;
