@@ -85,7 +85,7 @@ namespace NorlaDor
 
         private void CheckForUpdates_Click(object sender, RoutedEventArgs e)
         {
-            // not functional yet
+            homePage.SoftwareUpdates_Click(sender, e);
         }
 
         private void Instructions_Click(object sender, RoutedEventArgs e)

@@ -377,7 +377,7 @@ namespace NorlaDor
         /// </summary>        
         /// <param name="sender">the object which raised this event.</param>
         /// <param name="e">RoutedEventArgs event argument.</param>
-        private void SoftwareUpdates_Click(object sender, RoutedEventArgs e)
+        internal void SoftwareUpdates_Click(object sender, RoutedEventArgs e)
         {
             bool success = false;
             

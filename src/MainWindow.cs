@@ -2810,6 +2810,7 @@ namespace NorlaDor
                         }
                         else if (App.deviceNo == "9800")
                         {
+                            quamerixDevice.SetDatalistMMS3(dataViewsPage.QuamerixDataCollection);
                             quamerixDevice.GetSensorDataMMS3();
                             SerialCommStatus();
                         }
@@ -2835,6 +2836,7 @@ namespace NorlaDor
                         }
                         else if (App.deviceNo == "9800")
                         {
+                            quamerixDevice.SetDatalistMMS3(dataViewsPage.QuamerixDataCollection);
                             quamerixDevice.GetSensorDataMMS3();
                             SerialCommStatus();
                         }

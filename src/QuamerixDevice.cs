@@ -1804,7 +1804,7 @@ namespace NorlaDor
                     rh = getSensorValueH(data[18], data[19], data[20], data[21], data[22], data[23], data[24]);
                     if (rh <= (int)ERROR_VALUES.CALC_ERR_CHK)
                     {
-                        rowData.Rel = Resources.InvalidDataRepresentation.Trim();
+                        rowData.Rel = Resources.InvalidRelDataRepresentation.Trim();
                     }
                     else
                     {
@@ -2044,7 +2044,7 @@ namespace NorlaDor
                     rh = getSensorValueH(data[34], data[35], data[36], data[37], data[38], data[39], data[40]);
                     if (rh <= (int)ERROR_VALUES.CALC_ERR_CHK)
                     {
-                        rowData.Rel = Resources.InvalidDataRepresentation.Trim();
+                        rowData.Rel = Resources.InvalidRelDataRepresentation.Trim();
                     }
                     else if (rh == 0.0)
                     {

@@ -770,7 +770,7 @@ namespace NorlaDor
                         }
                         else
                         {
-                            uiBatteryADCCount = (UInt16)(inBatteryADCCount);
+                            uiBatteryADCCount = GetBatteryLife((UInt16)(inBatteryADCCount));
                         }
                         UInt16 uiMinutesRequiredForLogging = (UInt16)(uiStartAfter + uiStopAfter);
                         if (uiBatteryADCCount < uiMinutesRequiredForLogging)
