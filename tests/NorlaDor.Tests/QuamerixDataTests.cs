@@ -6,7 +6,6 @@ using Xunit;
 
 namespace NorlaDor.Tests
 {
-    [Collection("Settings")]
     public class QuamerixDataTests : IDisposable
     {
         private readonly bool celsius = Settings.Default.TemperatureInCelsius;
