@@ -160,9 +160,9 @@ namespace NorlaDor
                             {
                                 // Each row has fourteen cells in fixed order: job number, date
                                 // text, Rel, Wme, Rh, Tair, Tdew, TsIR, Ts, Enthalpy, AbsHumidity,
-                                // VapourPressure, Tdiff, SerialNo. JobNumber is read through Value; if that read
-                                // throws, the exception reaches the catch before any file is
-                                // opened. ','.ToString(ci) always yields a plain comma, because
+                                // VapourPressure, Tdiff, SerialNo. JobNumber is read through
+                                // Value; if that read throws, the exception reaches the catch
+                                // before any file is opened. ','.ToString(ci) always yields a plain comma, because
                                 // formatting a char ignores culture.
                                 sb.Append((itemsDataCollection[i].JobNumber.Value).ToString(ci)).Append(','.ToString(ci));
                                 // A missing date still gets its comma from the line after this
