@@ -296,7 +296,7 @@ namespace NorlaDor
                     if (saveFileDialog1.ShowDialog() == true)
                     {
                         myStream = saveFileDialog1.OpenFile();
-                        defFile=saveFileDialog1.FileName;
+                        Properties.Settings.Default.docName = defFile = saveFileDialog1.FileName;
                         App.IsNew = false;
                     }
                 }
@@ -417,7 +417,7 @@ namespace NorlaDor
                     if (saveFileDialog1.ShowDialog() == true)
                     {
                         myStream = saveFileDialog1.OpenFile();
-                        defFile = saveFileDialog1.FileName;
+                        Properties.Settings.Default.docName = defFile = saveFileDialog1.FileName;
                         App.IsNew = false;
                     }
                 }

@@ -1010,6 +1010,7 @@ namespace NorlaDor
                     if (!App.IsDeviceConnected)
                     {
                         createNewGrid();
+                        App.MMS2CsvFile = "MMS2CsvFile";
                     }
                     else if(App.deviceNo == "8800" ||App.deviceNo == "9800")
                     {

@@ -1,6 +1,7 @@
 // Stand-in for Telerik's RadDateTimePicker (Telerik UI for WPF), which NuGet here does not serve.
 // A text box that shows SelectedValue in Culture's short date and time patterns; the Up and Down
-// keys step the part of the date or time under the caret.
+// keys step the part of the date or time under the caret (at the preview stage, before the text box's own
+// caret commands take them).
 using System;
 using System.Globalization;
 using System.Windows.Controls;
@@ -44,7 +45,7 @@ namespace Telerik.Windows.Controls
             Text = selectedValue.HasValue ? selectedValue.Value.ToString(Pattern, Culture) : string.Empty;
         }
 
-        protected override void OnKeyDown(KeyEventArgs e)
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
             if ((e.Key == Key.Up || e.Key == Key.Down) && selectedValue.HasValue)
             {
@@ -73,7 +74,7 @@ namespace Telerik.Windows.Controls
                 e.Handled = true;
                 return;
             }
-            base.OnKeyDown(e);
+            base.OnPreviewKeyDown(e);
         }
     }
 }
