@@ -162,8 +162,8 @@ namespace NorlaDor
                                 // text, Rel, Wme, Rh, Tair, Tdew, TsIR, Ts, Enthalpy, AbsHumidity,
                                 // VapourPressure, Tdiff, SerialNo. JobNumber is read through
                                 // Value; if that read throws, the exception reaches the catch
-                                // before any file is opened. ','.ToString(ci) always yields a plain comma, because
-                                // formatting a char ignores culture.
+                                // before any file is opened. ','.ToString(ci) always yields a
+                                // plain comma, because formatting a char ignores culture.
                                 sb.Append((itemsDataCollection[i].JobNumber.Value).ToString(ci)).Append(','.ToString(ci));
                                 // A missing date still gets its comma from the line after this
                                 // block, so the cell stays empty instead of shifting later values

@@ -1,7 +1,7 @@
 // Stand-in for Telerik's RadDateTimePicker (Telerik UI for WPF), which NuGet here does not serve.
 // A text box that shows SelectedValue in Culture's short date and time patterns; the Up and Down
-// keys step the part of the date or time under the caret (at the preview stage, before the text box's own
-// caret commands take them).
+// keys step the part of the date or time under the caret, at the preview stage, before the text
+// box's own caret commands take them.
 using System;
 using System.Globalization;
 using System.Windows.Controls;
