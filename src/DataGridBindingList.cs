@@ -78,7 +78,7 @@ namespace NorlaDor
 
         ListSortDescriptionCollection IBindingListView.SortDescriptions
         {
-            get { return sorts.Sorts; }
+            get { return sorts == null ? null : sorts.Sorts; }
         }
 
         bool IBindingListView.SupportsAdvancedSorting

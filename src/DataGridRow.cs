@@ -12,7 +12,7 @@ namespace NorlaDor
     {
         private int currentRow;
         const int pageMargin = 0;
-        const int headerHeight = 30;
+        const int headerHeight = 45;
         const int lineHeight = 20;
         private int rows;
         private string[][] data;

@@ -142,7 +142,7 @@ namespace NorlaDor
                                 object value = dataGrid.Rows[r].Cells[c].Value;
                                 if (value != null)
                                 {
-                                    if ((value.ToString() != "") && (value.ToString() != NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim()) && (value.ToString() != NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim()))
+                                    if ((value.ToString().Trim() != "") && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim()) && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim()))
                                     {
                                         dblValue = Double.Parse(value.ToString(), NumberFormatInfo.CurrentInfo);
                                         if (dblValue <= e)
@@ -192,6 +192,7 @@ namespace NorlaDor
                 int[] sIndices = new int[14];
                 int si = 0;
                 columnsHeaders = QuamerixData.ColumnsHeaders.Split(',');
+                yAxis = new[] { GraphYAxis.None, GraphYAxis.None, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Humiditiy, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.None };
                 columnsHeaders[4] = "%RH";
                 columnsHeaders[4] = "%RH";
                 MainChart.Series.Clear();
@@ -297,7 +298,7 @@ namespace NorlaDor
                                 object value = dataGrid.Rows[r].Cells[c].Value;
                                 if (value != null)
                                 {
-                                    if ((value.ToString() != "") && (value.ToString() != NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim()) && (value.ToString() != NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim()))
+                                    if ((value.ToString().Trim() != "") && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim()) && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim()))
                                     {
                                         dblValue = Double.Parse(value.ToString(), NumberFormatInfo.CurrentInfo);
                                         if (dblValue <= e)

@@ -243,6 +243,7 @@ namespace NorlaDor
                 }
                 objThread1.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
                 objThread1.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                objThread1.SetApartmentState(ApartmentState.STA);
                 objThread1.Priority = ThreadPriority.Highest;
                 objThread1.Start();
 
@@ -281,6 +282,7 @@ namespace NorlaDor
                             catch (SystemException exc)
                             {
                                 Trace.WriteLine(exc.Message);
+                                MessageBox.Show(exc.Message, Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                         }
                     }
@@ -402,6 +404,7 @@ namespace NorlaDor
                             catch (SystemException exc)
                             {
                                 Trace.WriteLine(exc.Message);
+                                MessageBox.Show(exc.Message, Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
                         }
                     }
@@ -517,6 +520,7 @@ namespace NorlaDor
                         catch (SystemException exc)
                         {
                             Trace.WriteLine(exc.Message);
+                            MessageBox.Show(exc.Message, Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                     }
                 }

@@ -23,6 +23,9 @@ namespace NorlaDor
 		String getData()
 		{
 			var invariant = new CultureInfo("en-US");
+			// Numbers and dates are written as the save threads write them, in en-US.
+			var userCulture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = invariant;
 
 			var arrDtst = QuamerixData.ColumnsHeaders.Split(',');
 			var cmData = new List<QuamerixData>(QuamerixDataCollection).ToArray();
@@ -69,6 +72,8 @@ namespace NorlaDor
 				if (cmData[i].DATETIMEInStringFormat != null)
 					objRdr.Append(cmData[i].DATETIMEInStringFormat);
 				objRdr.Append(",");
+				objRdr.Append(cmData[i].Rel).Append(",");
+				objRdr.Append(cmData[i].Wme).Append(",");
 				objRdr.Append(cmData[i].Rh).Append(",");
 				objRdr.Append(cmData[i].Tair).Append(",");
 				objRdr.Append(cmData[i].Tdew).Append(",");
@@ -80,6 +85,7 @@ namespace NorlaDor
 				objRdr.Append(cmData[i].Tdiff).Append(",");
 				objRdr.AppendLine(cmData[i].SerialNo.ToString());
 			}
+			Thread.CurrentThread.CurrentCulture = userCulture;
 			return objRdr.ToString();
 		}
 
@@ -162,6 +168,8 @@ namespace NorlaDor
 						if (cmData[i].DATETIMEInStringFormat != null)
 							objRdr.Append(cmData[i].DATETIMEInStringFormat.ToString(enUSCulture));
 						objRdr.Append(','.ToString(enUSCulture));
+						objRdr.Append(cmData[i].Rel.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						objRdr.Append(cmData[i].Wme.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
 						objRdr.Append(cmData[i].Rh.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
 						objRdr.Append(cmData[i].Tair.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
 						objRdr.Append(cmData[i].Tdew.ToString(enUSCulture)).Append(','.ToString(enUSCulture));

@@ -31,6 +31,7 @@ namespace NorlaDor
             System.Threading.Thread PreviewThread = new System.Threading.Thread(new ParameterizedThreadStart(threadcallH));
             PreviewThread.CurrentUICulture = new CultureInfo("en-US");
             PreviewThread.CurrentCulture = new CultureInfo("en-US");
+            PreviewThread.SetApartmentState(System.Threading.ApartmentState.STA);
             PreviewThread.Priority = System.Threading.ThreadPriority.Highest;
             PreviewThread.Start();       
             objevent.WaitOne();          
@@ -296,7 +297,7 @@ namespace NorlaDor
             {
                 MainChart.ChartAreas[0].AxisY2.MajorGrid.Enabled = false;
                 MainChart.ChartAreas[0].AxisY2.MinorGrid.Enabled = false;
-                MainChart.ChartAreas[0].AxisY.MinorTickMark.Enabled = false;
+                MainChart.ChartAreas[0].AxisY2.MinorTickMark.Enabled = false;
             }
         }
 
@@ -313,7 +314,7 @@ namespace NorlaDor
 
         private void HomeButton_Click(object sender, RoutedEventArgs e)
         {
-            this.dataGrid.Rows.Clear();
+            ((System.Collections.IList)this.dataGrid.DataSource).Clear();
             (this.Tag as MainWindow).DisplayViewsAndWindows(EventsId.HomePage, string.Empty);
         }
 
@@ -370,7 +371,7 @@ namespace NorlaDor
         private void OnKeyDownHandler(object sender, KeyEventArgs e)
         {
             string tempString = LocationList.Text;
-            if ((tempString.Length > 49) && (e.Key != Key.Return))
+            if ((tempString.Length > 49) && (e.Key != Key.Return) && (e.Key != Key.Back) && (e.Key != Key.Delete))
             {
                 App.MessageBox(Properties.Resources.MaximumNumberOfCharactersAllowedAre50);
                 e.Handled = true;

@@ -38,6 +38,8 @@ namespace NorlaDor {
             List<int> newSelection = new List<int>();
             GraphYAxis[] TelFlowsGraphAxesOptions = { GraphYAxis.None,  // Row number  
 	GraphYAxis.None,  // Date 
+	GraphYAxis.Temperature, // Rel
+	GraphYAxis.Temperature, // Wme
 	GraphYAxis.Humiditiy, // RH
 	GraphYAxis.Temperature, // Ta
 	GraphYAxis.Temperature, // Tdew
@@ -148,9 +150,9 @@ namespace NorlaDor {
                         if (selectedRow.Cells[isSelectedCol].Selected == true) // determined to be included into graph values
                         {
                             if (selectedRow.Cells[isSelectedCol].Value != null) {
-                                if ((selectedRow.Cells[isSelectedCol].Value.ToString() != "")
-                                    && (selectedRow.Cells[isSelectedCol].Value.ToString() != Properties.Resources.InvalidDataRepresentation.Trim())
-                                    && (selectedRow.Cells[isSelectedCol].Value.ToString() != Properties.Resources.InvalidRelDataRepresentation.Trim())) {
+                                if ((selectedRow.Cells[isSelectedCol].Value.ToString().Trim() != "")
+                                    && (selectedRow.Cells[isSelectedCol].Value.ToString().Trim() != Properties.Resources.InvalidDataRepresentation.Trim())
+                                    && (selectedRow.Cells[isSelectedCol].Value.ToString().Trim() != Properties.Resources.InvalidRelDataRepresentation.Trim())) {
                                     readValue = Double.Parse(selectedRow.Cells[isSelectedCol].Value.ToString(), NumberFormatInfo.CurrentInfo);
 
                                     if (readValue <= InvalidMeasurement)
@@ -396,9 +398,9 @@ namespace NorlaDor {
                         if (selectedRow.Cells[isSelectedCol].Selected == true) // determined to be included into graph values
                         {
                             if (selectedRow.Cells[isSelectedCol].Value != null) {
-                                if ((selectedRow.Cells[isSelectedCol].Value.ToString() != "")
-                                    && (selectedRow.Cells[isSelectedCol].Value.ToString() != Properties.Resources.InvalidDataRepresentation.Trim())
-                                    && (selectedRow.Cells[isSelectedCol].Value.ToString() != Properties.Resources.InvalidRelDataRepresentation.Trim())) {
+                                if ((selectedRow.Cells[isSelectedCol].Value.ToString().Trim() != "")
+                                    && (selectedRow.Cells[isSelectedCol].Value.ToString().Trim() != Properties.Resources.InvalidDataRepresentation.Trim())
+                                    && (selectedRow.Cells[isSelectedCol].Value.ToString().Trim() != Properties.Resources.InvalidRelDataRepresentation.Trim())) {
                                     readValue = Double.Parse(selectedRow.Cells[isSelectedCol].Value.ToString(), NumberFormatInfo.CurrentInfo);
 
                                     if (readValue <= InvalidMeasurement)

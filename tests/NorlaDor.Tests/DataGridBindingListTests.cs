@@ -58,6 +58,20 @@ namespace NorlaDor.Tests
         }
 
         [Fact]
+        public void SortDescriptionsAreNullUntilASortIsAppliedAndAfterItIsRemoved()
+        {
+            var rows = Rows();
+            IBindingListView view = rows;
+            Assert.Null(view.SortDescriptions);
+
+            view.ApplySort(new ListSortDescriptionCollection(new[] { new ListSortDescription(Properties["Job"], ListSortDirection.Ascending) }));
+            Assert.Equal("Job", Assert.Single(view.SortDescriptions.Cast<ListSortDescription>()).PropertyDescriptor.Name);
+
+            view.RemoveSort();
+            Assert.Null(view.SortDescriptions);
+        }
+
+        [Fact]
         public void ListChangedIsRaisedOnceAsAResetAfterSorting()
         {
             var rows = Rows();
