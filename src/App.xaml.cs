@@ -189,7 +189,7 @@ namespace NorlaDor
                     dtResult = new DateTime(int.Parse(sDate[2]), int.Parse(sDate[0]), int.Parse(sDate[1]), initialHours, int.Parse(sTime[1]), 0);
                 }
             }
-            catch (SystemException ex) { Trace.WriteLine(ex.Message); dtResult = DateTime.Now; }
+            catch (SystemException ex) { Trace.WriteLine(ex.Message); throw; }
 
             return dtResult;
         }
@@ -206,7 +206,7 @@ namespace NorlaDor
             {
                 return new DateTime(int.Parse(sDate[2]), int.Parse(sDate[0]), int.Parse(sDate[1]), int.Parse(sTime[0]), int.Parse(sTime[1]), int.Parse(sTime[2]));
             }
-            catch (SystemException ex) { Trace.WriteLine(ex.Message); return DateTime.Now; }
+            catch (SystemException ex) { Trace.WriteLine(ex.Message); throw; }
         }
         /// <summary>   
         ///  Message Box to Show information

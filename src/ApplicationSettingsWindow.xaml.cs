@@ -64,12 +64,13 @@ namespace NorlaDor
                     // Validate file size
                     FileInfo fileInfo = new FileInfo(openFileDialog.FileName);
                     // The limit is 1024 * 100 = 102,400 bytes, so a 150 KB file (153,600 bytes) is
-                    // rejected and the preview falls back to the NoLogo image, while the file name
-                    // box keeps its previous text.
+                    // rejected, the preview falls back to the NoLogo image and the file name box is
+                    // cleared, so OK then saves no logo.
                     if (fileInfo.Length > 1024 * 100)
                     {
                         App.MessageBox(NorlaDor.Properties.Resources.MaximumFileSize);
                         SetLogo(null);
+                        FileName.Clear();
                     }
                     else
                     {
@@ -85,9 +86,9 @@ namespace NorlaDor
         private void OK_Click(object sender, RoutedEventArgs e)
         {
             string outputFilePath = string.Empty;
-            // Source is also non-null when the NoLogo placeholder is shown, so the placeholder is
-            // then copied and saved as the logo.
-            if (CompanyLogo.Source != null)
+            // Source is also non-null when the NoLogo placeholder is shown; the file name box is
+            // then empty, and no logo is saved.
+            if (CompanyLogo.Source != null && !string.IsNullOrEmpty(FileName.Text))
             {
                 string outputDir = System.IO.Path.GetDirectoryName(Application.ResourceAssembly.Location) + "\\CompanyImages";
                 // This assumes the Source is a BitmapImage built from a file URI, as SetLogo
@@ -202,6 +203,17 @@ namespace NorlaDor
                 // message rather than a localized one.
                 System.Windows.MessageBox.Show(notFoundException.Message, NorlaDor.Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Error);
                 System.Diagnostics.Trace.WriteLine(notFoundException.Message);
+
+                // Set empty image in case of exceptions
+                CompanyLogo.Source = null;
+                FileName.Clear();
+            }
+            catch (SystemException systemException)
+            {
+                // Other decoder and file system errors, such as a corrupt image or a file that
+                // cannot be read, also show the exception's own message.
+                System.Windows.MessageBox.Show(systemException.Message, NorlaDor.Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+                System.Diagnostics.Trace.WriteLine(systemException.Message);
 
                 // Set empty image in case of exceptions
                 CompanyLogo.Source = null;

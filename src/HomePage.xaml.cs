@@ -112,8 +112,10 @@ namespace NorlaDor
                 System.Diagnostics.Process.Start("http://www.sensor-maker.example/en/device-registration");
 
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, NorlaDor.Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
 
         /// <summary>
@@ -480,7 +482,7 @@ namespace NorlaDor
                 {
                     string curdwnlddirectory = string.Empty;
 
-                    RegistryKey Key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main");
+                    using (RegistryKey Key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Internet Explorer\Main"))
                     if (Key != null)
 
                         curdwnlddirectory = (string)Key.GetValue("Default Download Directory");
@@ -502,7 +504,7 @@ namespace NorlaDor
                 Cursor = Cursors.Arrow;
             }
 
-            return true;
+            return softwareVersion != null;
         }
 
         /// <summary>
@@ -515,8 +517,9 @@ namespace NorlaDor
             key = key.OpenSubKey(@"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall", true);
             foreach (string s in key.GetSubKeyNames())
             {
-                RegistryKey subKey = key.OpenSubKey(s);
+                using (RegistryKey subKey = key.OpenSubKey(s)) { }
             }
+            key.Close();
             // remove from add/remove programsins
             string uninstallRegKey = @"Software\Microsoft\Windows\CurrentVersion\Uninstall";
             RegistryKey rk = Registry.LocalMachine.OpenSubKey(uninstallRegKey, true);
@@ -524,8 +527,10 @@ namespace NorlaDor
 
             if (key2 != null)
             {
+                key2.Close();
                 rk.DeleteSubKey(apllicationName);
             }
+            rk.Close();
         }
 
         /// <summary>

@@ -1283,7 +1283,7 @@ namespace NorlaDor
                                     string[] datarow = line.Trim().Split(',');//H2 columns 12
                                     DateTime? tstamp = null;
                                        
-                                        if (!string.IsNullOrEmpty(datarow[1]))
+                                        if (!string.IsNullOrWhiteSpace(datarow[1]))
                                         {
                                             tstamp = App.GetDateFromFile(datarow[1], metric);
                                             DateTime tstampdatetime = tstamp.Value;
@@ -1539,7 +1539,7 @@ namespace NorlaDor
 
                                     string[] datarow = line.Trim().Split(','); //mms2 columns 14
                                     DateTime? tstamp = null;
-                                        if (!string.IsNullOrEmpty(datarow[1]))
+                                        if (!string.IsNullOrWhiteSpace(datarow[1]))
                                         {
                                             tstamp = App.GetDateFromFile(datarow[1], metric);
                                             DateTime tstampdatetime = tstamp.Value;
@@ -1854,8 +1854,9 @@ namespace NorlaDor
 
             string outputres2 = string.Empty;
             foreach (string item in columnHeaders)
-
-                outputres2 = outputres2 + item + ",";
+                // The name after the trailing comma is empty; skipping it keeps one trailing comma.
+                if (item.Length > 0)
+                    outputres2 = outputres2 + item + ",";
 
             QuamerixData.ColumnsHeaders = outputres2;
             Properties.Settings.Default.HumidityCalcationValue = 0;
@@ -2088,7 +2089,7 @@ namespace NorlaDor
                             {
                                 Thread.Sleep(3000);
 
-                                startInfo.Arguments = fileloc;
+                                startInfo.Arguments = "\"" + fileloc + "\"";
                                 if (App.deviceNo == "7750" || App.deviceNo == "9800")
                                 {
                                     startInfo.FileName = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + @"\Content\PC_loader.exe";
@@ -3326,8 +3327,9 @@ namespace NorlaDor
 
             string outputres2 = string.Empty;
             foreach (string item in columnHeaders)
-
-                outputres2 = outputres2 + item + ",";
+                // The name after the trailing comma is empty; skipping it keeps one trailing comma.
+                if (item.Length > 0)
+                    outputres2 = outputres2 + item + ",";
 
             QuamerixData.ColumnsHeaders = outputres2;
             Properties.Settings.Default.HumidityCalcationValue = 0;
@@ -3369,8 +3371,9 @@ namespace NorlaDor
 
             string outputres2 = string.Empty;
             foreach (string item in columnHeaders)
-
-                outputres2 = outputres2 + item + ",";
+                // The name after the trailing comma is empty; skipping it keeps one trailing comma.
+                if (item.Length > 0)
+                    outputres2 = outputres2 + item + ",";
 
             QuamerixData.ColumnsHeaders = outputres2;
             Properties.Settings.Default.HumidityCalcationValue = 0;

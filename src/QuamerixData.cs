@@ -658,7 +658,7 @@ namespace NorlaDor
         /// </summary>
         internal static bool IsTemperatureColumn(int column)
         {
-            return column == TairIndex || column == TsIndex || column == TdiffIndex || column == TsIRIndex;
+            return column == TairIndex || column == TdewIndex || column == TsIndex || column == TdiffIndex || column == TsIRIndex;
         }
 
     } // class QuamerixData

@@ -576,7 +576,7 @@ namespace NorlaDor
         /// </summary>
         internal static bool IsTemperatureColumn(int column)
         {
-            return column == QuamerixData.TairIndex || column == QuamerixData.TsIndex || column == QuamerixData.TdiffIndex || column == QuamerixData.TsIRIndex;
+            return column == TairIndex || column == TdewIndex || column == TsIndex || column == TdiffIndex || column == TsIRIndex;
         }
 
     } // class QuamerixDataH

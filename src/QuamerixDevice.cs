@@ -704,6 +704,8 @@ namespace NorlaDor
 
             if (noOfBytesStored < StartAddrr) return;
             Totalresponselist.Clear();
+            sensorDataIndex = 0;
+            sensorDataBytesToRead = 0;
             noOfBytesStored -= StartAddrr;
             int tempLength = 0;
             bool loop = true;
@@ -746,6 +748,8 @@ namespace NorlaDor
 
             if (noOfBytesStored < StartAddrr) return;
             Totalresponselist.Clear();
+            sensorDataIndex = 0;
+            sensorDataBytesToRead = 0;
             noOfBytesStored -= StartAddrr;
             int tempLength = 0;
             bool loop = true;
@@ -789,6 +793,8 @@ namespace NorlaDor
            
             if (noOfBytesStored < StartAddrr) return;
             Totalresponselist.Clear();
+            sensorDataIndex = 0;
+            sensorDataBytesToRead = 0;
             noOfBytesStored -= StartAddrr;
             int tempLength = 0;
             bool loop = true;
@@ -2663,6 +2669,7 @@ namespace NorlaDor
             char c2 = (char)val2;
             char c3 = (char)val3;
 
+            intMode = 0;
             concatedStr = c1.ToString() + c2.ToString() + c3.ToString();
             if(concatedStr == "RHT")
             {

@@ -91,7 +91,9 @@ namespace NorlaDor
             inTimeCount /= inAdcRange;
             /// calculate the remaining life (add inTimeL)
             inTimeCount += inTimeL;
-            if ((inTimeCount > 0x7fff) || (inTimeCount < 0))
+            if (inTimeCount < 0)
+                return 0;
+            if (inTimeCount > 0x7fff)
                 return (0x7fff);
             /// Int16 battery life value, clamp to it
             return ((ushort)inTimeCount);
@@ -254,7 +256,7 @@ namespace NorlaDor
             try
             {
                 /// Parse the Time and date from the date time picker
-                sdt = enteredDateTime.ToString("MM/dd/yyyy HH:mm:ss");
+                sdt = enteredDateTime.ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
                 setTime(App.GetDate(sdt));
             }
             catch (SystemException sEx)
@@ -305,7 +307,7 @@ namespace NorlaDor
         {
             /// change the mouse cursor
             this.Cursor = System.Windows.Input.Cursors.Wait;
-            InstrumentSerialNumberText.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+            InstrumentSerialNumberText.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(delegate
             {
                 int i;
                 int ilength;
@@ -486,10 +488,19 @@ namespace NorlaDor
         }
         private void OK_Click(object sender, RoutedEventArgs e)
         {
-            mainWindow.usJobNumber = Convert.ToInt16(txtJobNumber.Text);
-            mainWindow.usStartAfter = Convert.ToInt16(txtWaitBeforeFirst.Text);
-            mainWindow.usStopAfter = Convert.ToInt16(txtStopAfter.Text);
-            mainWindow.usLogInterval = Convert.ToInt16(txtLogInterval.Text);
+            try
+            {
+                mainWindow.usJobNumber = Convert.ToInt16(txtJobNumber.Text);
+                mainWindow.usStartAfter = Convert.ToInt16(txtWaitBeforeFirst.Text);
+                mainWindow.usStopAfter = Convert.ToInt16(txtStopAfter.Text);
+                mainWindow.usLogInterval = Convert.ToInt16(txtLogInterval.Text);
+            }
+            catch (SystemException sEx)
+            {
+                Trace.WriteLine(sEx.Message);
+                App.MessageBox(NorlaDor.Properties.Resources.PleaseEnterNumbersOnly);
+                return;
+            }
             SaveStatus();
             Close();
             mainWindow.UpdateLayout();
@@ -545,7 +556,7 @@ namespace NorlaDor
             if (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
                 return;
             /// Allow numbers, tab and enter
-            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
+            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9 && Keyboard.Modifiers != ModifierKeys.Shift) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
             {
                 return;
             }
@@ -576,7 +587,7 @@ namespace NorlaDor
             if (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
                 return;
             /// Allow numbers, tab and enter
-            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
+            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9 && Keyboard.Modifiers != ModifierKeys.Shift) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
             {
                 return;
             }
@@ -590,7 +601,7 @@ namespace NorlaDor
             if (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
                 return;
             /// Allow numbers, tab and enter
-            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
+            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9 && Keyboard.Modifiers != ModifierKeys.Shift) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
             {
                 return;
             }
@@ -630,7 +641,7 @@ namespace NorlaDor
             if (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)
                 return;
             /// Allow numbers, tab and enter
-            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
+            if ((Convert.ToInt32(e.Key) >= (int)Key.D0 && Convert.ToInt32(e.Key) <= (int)Key.D9 && Keyboard.Modifiers != ModifierKeys.Shift) || (Convert.ToInt32(e.Key) == (int)Key.Tab) || (Convert.ToInt32(e.Key) == (int)Key.Enter))
             {
                 return;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using NorlaDor.Properties;
 using Xunit;
@@ -88,6 +89,15 @@ namespace NorlaDor.Tests
             data.Rel = Resources.InvalidRelDataRepresentation.Trim();
             Assert.Equal(Resources.InvalidRelDataRepresentation.Trim(), data.Rel);
             Assert.Throws<FormatException>(() => data.Rel = Resources.InvalidDataRepresentation.Trim());
+        }
+
+        [Fact]
+        public void TemperatureColumnsAreTheTemperaturesOfEachLayoutDewPointIncluded()
+        {
+            int[] mms = Enumerable.Range(0, QuamerixData.NumberOfColumns).Where(QuamerixData.IsTemperatureColumn).ToArray();
+            int[] h2 = Enumerable.Range(0, QuamerixDataH.NumberOfColumns).Where(QuamerixDataH.IsTemperatureColumn).ToArray();
+            Assert.Equal(new[] { QuamerixData.TairIndex, QuamerixData.TdewIndex, QuamerixData.TsIRIndex, QuamerixData.TsIndex, QuamerixData.TdiffIndex }, mms);
+            Assert.Equal(new[] { QuamerixDataH.TairIndex, QuamerixDataH.TdewIndex, QuamerixDataH.TsIRIndex, QuamerixDataH.TsIndex, QuamerixDataH.TdiffIndex }, h2);
         }
 
         [Fact]
