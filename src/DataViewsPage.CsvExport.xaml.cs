@@ -106,7 +106,7 @@ namespace NorlaDor
                             // outside the Celsius/Fahrenheit branch. Writing index 13 needs a
                             // template of at least 14 entries; a shorter one throws
                             // IndexOutOfRangeException into the catch, and nothing is saved.
-                            headers[13] = Properties.Resources.String2;
+                            headers[13] = Properties.Resources.SerialNoHeading;
                             // Only the heading text depends on this setting. The row values below
                             // are written exactly as the data objects return them, with no unit
                             // conversion in this method. The headings therefore only match if
@@ -273,7 +273,7 @@ namespace NorlaDor
                             // Rh sits in slot 2, directly after the date, matching the row below,
                             // which has no Rel or Wme cells before Rh.
                             headers[2] = Properties.Resources.HeadingRH;
-                            headers[11] = Properties.Resources.String2;
+                            headers[11] = Properties.Resources.SerialNoHeading;
                             // The unit-dependent headings fill slots 3 to 10, two places earlier
                             // than in the QuamerixData layouts, and in the same order.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
@@ -413,7 +413,7 @@ namespace NorlaDor
 
                             // Slot 13 matches the SerialNo cell position; this needs at least 14
                             // template entries.
-                            headers[13] = Properties.Resources.String2;
+                            headers[13] = Properties.Resources.SerialNoHeading;
                             // Only the heading text for slots 5 to 12 depends on the setting; the
                             // values are not converted here.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
@@ -550,7 +550,7 @@ namespace NorlaDor
 
                             // Needs a template of at least 14 entries, or the export ends in the
                             // error box.
-                            headers[13] = Properties.Resources.String2;
+                            headers[13] = Properties.Resources.SerialNoHeading;
                             // This branch only selects heading text; the row values are not
                             // converted.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
@@ -673,7 +673,7 @@ namespace NorlaDor
                             headers[2] = Properties.Resources.HeadingRH;
                             // With a 12-entry template, index 11 is the last entry. This block's
                             // header loop reaches it, unlike the 8800/9800 H block.
-                            headers[11] = Properties.Resources.String2;
+                            headers[11] = Properties.Resources.SerialNoHeading;
                             // Only the text in slots 3 to 10 depends on the setting.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
                             {
@@ -796,7 +796,7 @@ namespace NorlaDor
                             headers[1] = Properties.Resources.DateTimeHeading;
                             headers[2] = Properties.Resources.HeadingRH;
                             // Needs at least 12 template entries.
-                            headers[11] = Properties.Resources.String2;
+                            headers[11] = Properties.Resources.SerialNoHeading;
                             // Chooses the heading text only; no values are converted.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
                             {
@@ -922,7 +922,7 @@ namespace NorlaDor
 
 
                             // Needs a template of at least 14 entries.
-                            headers[13] = Properties.Resources.String2;
+                            headers[13] = Properties.Resources.SerialNoHeading;
                             // Only heading text depends on this setting.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
                             {
@@ -1040,7 +1040,7 @@ namespace NorlaDor
                             headers[1] = Properties.Resources.DateTimeHeading;
                             headers[2] = Properties.Resources.HeadingRH;
                             // Needs at least 12 template entries.
-                            headers[11] = Properties.Resources.String2;
+                            headers[11] = Properties.Resources.SerialNoHeading;
                             // Selects heading text for slots 3 to 10 only.
                             if (Properties.Settings.Default.TemperatureInCelsius == true)
                             {

@@ -313,7 +313,7 @@ namespace NorlaDor
                     colHeaders[0] = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
                     colHeaders[1] = Properties.Resources.ResourceManager.GetString("DateTimeHeading");
                     colHeaders[4] = Properties.Resources.ResourceManager.GetString("HeadingRH");
-                    colHeaders[13] = Properties.Resources.ResourceManager.GetString("String2");
+                    colHeaders[13] = Properties.Resources.ResourceManager.GetString("SerialNoHeading");
                     if (Properties.Settings.Default.TemperatureInCelsius)
                     {
                         colHeaders[5] = Properties.Resources.ResourceManager.GetString("TaiDegCHeading");
@@ -435,7 +435,7 @@ namespace NorlaDor
                     colHeaders[0] = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
                     colHeaders[1] = Properties.Resources.ResourceManager.GetString("DateTimeHeading");
                     colHeaders[2] = Properties.Resources.ResourceManager.GetString("HeadingRH");
-                    colHeaders[11] = Properties.Resources.ResourceManager.GetString("String2");
+                    colHeaders[11] = Properties.Resources.ResourceManager.GetString("SerialNoHeading");
                     if (Properties.Settings.Default.TemperatureInCelsius)
                     {
                         colHeaders[3] = Properties.Resources.ResourceManager.GetString("TaiDegCHeading");

@@ -133,7 +133,7 @@ namespace NorlaDor
 					arrDtst[0] = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
 					arrDtst[1] = Properties.Resources.ResourceManager.GetString("DateTimeHeading");
 					arrDtst[4] = Properties.Resources.ResourceManager.GetString("HeadingRH");
-					arrDtst[13] = Properties.Resources.ResourceManager.GetString("String2");
+					arrDtst[13] = Properties.Resources.ResourceManager.GetString("SerialNoHeading");
 					if (Settings.Default.TemperatureInCelsius)
 					{
 						arrDtst[5] = Properties.Resources.ResourceManager.GetString("TaiDegCHeading");

@@ -29,7 +29,7 @@ namespace NorlaDor.Tests
             Assert.Equal("Device is connected to PC", Resources.DeviceConnectedTOPC);
             string[] csvTexts =
             {
-                Resources.JobNumberHeading, Resources.DateTimeHeading, Resources.HeadingRH, Resources.String2,
+                Resources.JobNumberHeading, Resources.DateTimeHeading, Resources.HeadingRH, Resources.SerialNoHeading,
                 Resources.TaiDegCHeading, Resources.TdewDegCHeading, Resources.TsIRDegCHeading, Resources.TsDegCHeading,
                 Resources.TdiffDegCHeading, Resources.TaiDegFHeading, Resources.TdewDegFHeading, Resources.TsIRDegFHeading,
                 Resources.TsDegFHeading, Resources.TdiffDegFHeading, Resources.EnthalpykiloJouleskgHeading,
