@@ -58,7 +58,6 @@ namespace NorlaDor
                         // CSV cells and shift every later column one place right.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         // The dialog only collects a path. No file is created or changed until
                         // OpenFile is called, after the full text is built.
                         SaveFileDialog exportToCSV = new SaveFileDialog();
@@ -240,7 +239,6 @@ namespace NorlaDor
                         // never collide with the comma separator.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         // A fresh dialog is built for each export, so no earlier path or filter
                         // choice carries over.
                         SaveFileDialog exportToCSV = new SaveFileDialog();
@@ -382,7 +380,6 @@ namespace NorlaDor
                         // Same en-US formatting rule as the other blocks.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         exportToCSV.DefaultExt = "csv";
                         exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
@@ -522,7 +519,6 @@ namespace NorlaDor
                         // separator's way.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         exportToCSV.DefaultExt = "csv";
                         exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
@@ -646,7 +642,6 @@ namespace NorlaDor
                         // Same culture rule as all the other blocks.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         exportToCSV.DefaultExt = "csv";
                         exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
@@ -771,7 +766,6 @@ namespace NorlaDor
                         // Same fixed en-US formatting.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         exportToCSV.DefaultExt = "csv";
                         exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
@@ -894,7 +888,6 @@ namespace NorlaDor
                         // Fixed en-US formatting, as in every block.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         exportToCSV.DefaultExt = "csv";
                         exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
@@ -1016,7 +1009,6 @@ namespace NorlaDor
                         // Same fixed culture.
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
-                        string st1 = Properties.Resources.JobNumberHeading;
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         exportToCSV.DefaultExt = "csv";
                         exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";

@@ -30,8 +30,6 @@ namespace NorlaDor {
             const int MaxNumberOfColumns = 14;
             int ii, jj;
             int cellsIndex;
-
-            int totalNumberOfNonEmptySelectedCells;
             String cellData = "", InvalidDataRepresentation, InvalidRelDataRepresentation;
 
             List<String> labels = new List<String>();
@@ -91,7 +89,6 @@ namespace NorlaDor {
                 countNonEmptyCellsInColumn[jj] = 0;
             }
 
-            totalNumberOfNonEmptySelectedCells = dataGrid.SelectedCells.Count;
             cellData = string.Empty;
             InvalidDataRepresentation = Properties.Resources.InvalidDataRepresentation.Trim();
             InvalidRelDataRepresentation = Properties.Resources.InvalidRelDataRepresentation.Trim();
@@ -277,8 +274,6 @@ namespace NorlaDor {
             const int MaxNumberOfColumns = 12;
             int ii, jj;
             int cellsIndex;
-
-            int totalNumberOfNonEmptySelectedCells;
             String cellData = "", InvalidDataRepresentation, InvalidRelDataRepresentation;
 
             List<String> labels = new List<String>();
@@ -336,7 +331,6 @@ namespace NorlaDor {
                 countNonEmptyCellsInColumn[jj] = 0;
             }
 
-            totalNumberOfNonEmptySelectedCells = dataGrid.SelectedCells.Count;
             cellData = string.Empty;
             InvalidDataRepresentation = Properties.Resources.InvalidDataRepresentation.Trim();
             InvalidRelDataRepresentation = Properties.Resources.InvalidRelDataRepresentation.Trim();

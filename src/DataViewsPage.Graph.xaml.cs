@@ -78,7 +78,6 @@ namespace NorlaDor
                     cols[j] = 0;
                 }
 
-                int selCellsCount = dataGrid.SelectedCells.Count;
                 string tempString = string.Empty;
                 string invalidRep = NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim();
                 string relDataRep = NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim();
@@ -235,7 +234,6 @@ namespace NorlaDor
                     cols[j] = 0;
                 }
 
-                int selCellsCount = dataGrid.SelectedCells.Count;
                 string tempString = string.Empty;
                 string invalidRep = NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim();
                 string relDataRep = NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim();

@@ -546,7 +546,7 @@ namespace NorlaDor
             {
                 value = App.ConvertCelsiusToFahrenheit((double)temperature);
             }
-            return (double?)Math.Round(value, 2);
+            return Math.Round(value, 2);
         }
         
         internal double? ConvertVapourPressureUnits(double? VapourPressure)
@@ -562,8 +562,8 @@ namespace NorlaDor
             }
                 value = (double)VapourPressure;
                 value = (Properties.Settings.Default.TemperatureInCelsius) ? (3.38639 * value) : (0.2953 * value);
-                value = Math.Round((double)value, 2);
-                return(double?) Math.Round(value, 2);
+                value = Math.Round(value, 2);
+                return Math.Round(value, 2);
         }
 
         private void TabContainer_Loaded(object sender, RoutedEventArgs e)

@@ -128,8 +128,6 @@ namespace NorlaDor
 
                     }
 
-                    var selectedRowsCount = dataGrid.SelectedRows.Count;
-
                     this.ReportViewer.PageCountMode = Microsoft.Reporting.WinForms.PageCountMode.Estimate;
                     this.ReportViewer.RefreshReport();
                 }
@@ -189,8 +187,6 @@ namespace NorlaDor
                         dataGrid.SelectAll();
                         this.ReportViewer.LocalReport.DataSources.Add(new Microsoft.Reporting.WinForms.ReportDataSource("QuamerixDataSet", QuamerixDataCollectionH));
                     }
-
-                    var selectedRowsCount = dataGrid.SelectedRows.Count;
 
                     this.ReportViewer.PageCountMode = Microsoft.Reporting.WinForms.PageCountMode.Estimate;
                     this.ReportViewer.RefreshReport();
@@ -266,7 +262,6 @@ namespace NorlaDor
                 // local  variables
                 CultureInfo culture = new CultureInfo("en-US");
                 // local variables
-                string colHead = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
                 System.IO.Stream myStream = null; string defFile = Properties.Settings.Default.docName;
                 if (!App.IsNew)
                 {
@@ -388,7 +383,6 @@ namespace NorlaDor
                 // local  variables
                 CultureInfo culture = new CultureInfo("en-US");
                 // local variables
-                string colHead = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
                 System.IO.Stream myStream = null; string defFile = Properties.Settings.Default.docName;
                 if (!App.IsNew)
                 {

@@ -111,7 +111,6 @@ namespace NorlaDor
 			try
 			{
 				var enUSCulture = new CultureInfo("en-US");
-				string JobNumberHeading = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
 
 				SaveFileDialog csvSaveFileDialog = new SaveFileDialog
 				{

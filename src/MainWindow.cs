@@ -115,8 +115,6 @@ namespace NorlaDor
         internal bool DownloadQuamerixInstallationFiles(string uristr, string localpath)
         {
             bool IsDownloaded = false;
-            String uripath = String.Empty;
-            string localpath1 = String.Empty;
             try
             {
                 if (!string.IsNullOrWhiteSpace(uristr))
@@ -163,10 +161,9 @@ namespace NorlaDor
                                     IsDownloaded = true;
                                 }
                             }
-                            catch (Exception errinfo)
+                            catch (Exception)
                             {
                                 this.Cursor = Cursors.Arrow;
-                                var errmsg = errinfo.Message;
                                 return false;
                             }
                         }
@@ -174,10 +171,9 @@ namespace NorlaDor
                 }
                 return IsDownloaded;
             }
-            catch (Exception errinf)
+            catch (Exception)
             {
                 this.Cursor = Cursors.Arrow;
-                var errmsg = errinf.Message;
                 return false;
             }
         }
@@ -230,9 +226,8 @@ namespace NorlaDor
                                     MainWindow.AllFwXMLLocalLocation = string.Copy(folderlocation);
                                 }
                             }
-                            catch (Exception errinfo)
+                            catch (Exception)
                             {
-                                String errmsg = errinfo.Message;
                                 return false;
                             }
                         }
@@ -823,9 +818,8 @@ namespace NorlaDor
                     isallxmldatavalid = false;
                 return isallxmldatavalid;
             }
-            catch (Exception xmlparseerr)
+            catch (Exception)
             {
-                var errinfostr = xmlparseerr.Message;
                 return false;
             }
         }
@@ -1994,7 +1988,6 @@ namespace NorlaDor
                         try
                         {
                             WebClient webClient = new WebClient();
-                            string fileloc1 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location).ToString();
                             string fileloc2 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location).ToString();
                             string fileloc = string.Empty;
                             String hexfilepath = string.Empty;
@@ -2192,21 +2185,20 @@ namespace NorlaDor
             {
                 for (i = 0; i < 2; i++)
                 {
-                    str[index++] = (byte)((deviceSerial[i] >> 4) + (byte)(0x30));
-                    str[index++] = (byte)((deviceSerial[i] & 0x0F) + (byte)(0x30));
+                    str[index++] = (byte)((deviceSerial[i] >> 4) + 0x30);
+                    str[index++] = (byte)((deviceSerial[i] & 0x0F) + 0x30);
                 }
                 for (i = 2; i < 4; i++)
                 {
-                    str[index++] = (byte)((deviceSerial[i] >> 4) + (byte)(0x30));
-                    str[index++] = (byte)((deviceSerial[i] & 0x0F) + (byte)(0x30));
+                    str[index++] = (byte)((deviceSerial[i] >> 4) + 0x30);
+                    str[index++] = (byte)((deviceSerial[i] & 0x0F) + 0x30);
                 }
-                str[index++] = (byte)((deviceSerial[4] >> 4) + (byte)(0x30));
-                str[index++] = (byte)((deviceSerial[4] & 0x0F) + (byte)(0x30));
+                str[index++] = (byte)((deviceSerial[4] >> 4) + 0x30);
+                str[index++] = (byte)((deviceSerial[4] & 0x0F) + 0x30);
 
                 App.SerialNumber = Encoding.ASCII.GetString(str);
 
                 this.Cursor = Cursors.Wait;
-                string deviceNoPath = string.Empty;
                 string pagePath = string.Empty;
                 string serialNumPath = "http://www.devicevendor.example/registration/registration.xml";
                 string getSerialNumPath = "http://www.devicevendor.example/registration/devicexml.php";
@@ -2373,7 +2365,6 @@ namespace NorlaDor
                 App.ActualFirmwareAppVersion = devlangversionnm;
                 int devlangversionnm1 = devlangversionnm.Minor;
                 devlangversionnm1 = devlangversionnm1 / 10;
-                string devlangversionnm2 = string.Empty;
                 switch (devlangversionnm1)
                 {
                     case 0:
@@ -3011,9 +3002,8 @@ namespace NorlaDor
                     AvaiVersComboBox.Items.Clear();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var innerexp = ex.Message;
             }
         }
 

@@ -2141,13 +2141,13 @@ namespace NorlaDor
             string dateTimeStr = concatedStr.Substring(0, 8) + " " + concatedStr.Substring(9, 5);
             string date = dateTimeStr;
             date = Regex.Replace(date, @"[^\u0000-\u007F]", string.Empty);
-            string s = "dd-MM-yy HH:mm";
+            string dateTimeFormat = "dd-MM-yy HH:mm";
             try
             {
                 DateTime oParsed;
-                if (DateTime.TryParseExact(date, s, CultureInfo.InvariantCulture, DateTimeStyles.None, out oParsed))
+                if (DateTime.TryParseExact(date, dateTimeFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out oParsed))
                 {
-                    oDate = DateTime.ParseExact(date, "dd-MM-yy HH:mm", CultureInfo.InvariantCulture);
+                    oDate = DateTime.ParseExact(date, dateTimeFormat, CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -2199,12 +2199,11 @@ namespace NorlaDor
                 {
                     return (int)ERROR_VALUES.SURF_TEMP_UNDERRANGE;
                 }
-                string s = Convert.ToString(concatedStr);
                  double value = double.Parse(concatedStr, CultureInfo.InvariantCulture); 
 
                 return value;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return Math.Round(0.00, 2);
             }
@@ -2242,7 +2241,7 @@ namespace NorlaDor
 
                 return Math.Round(val, 2);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return Math.Round(0.00, 2);
             }
@@ -2291,7 +2290,7 @@ namespace NorlaDor
 
                 return Math.Round(val, 2);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return Math.Round(0.00, 2);
             }
@@ -2344,7 +2343,7 @@ namespace NorlaDor
                 int value = int.Parse(concatedStr);
                 return value;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return 0;
             }
@@ -2477,12 +2476,12 @@ namespace NorlaDor
             int userTemperatureUnit = Settings.Default.TemperatureInCelsius ? 1 : 0;
             if (userTemperatureUnit == 1)
             {
-                ia = (double)1.00545 * temperature + ((double)2500.827 + (double)1.85894 * temperature) * (double)rs;
+                ia = 1.00545 * temperature + (2500.827 + 1.85894 * temperature) * rs;
             }
             else
             {
-                it = (double)(temperature * 9 / 5) + 32;
-                ia = (double)0.240148 * it + ((double)1061 + (double)0.444 * it) * (double)rs;
+                it = (temperature * 9 / 5) + 32;
+                ia = 0.240148 * it + (1061 + 0.444 * it) * rs;
             }
 
             return Math.Round(ia, 2);
