@@ -291,9 +291,9 @@ namespace NorlaDor
             if (rh == null || tair == null)
                 return null;
 
-            if (rh < -32758.0)
+            if (rh < (int)ERROR_VALUES.CALC_ERR_CHK)
                 return rh;
-            if (tair < -32758.0)
+            if (tair < (int)ERROR_VALUES.CALC_ERR_CHK)
                 return tair;
             if (!Settings.Default.TemperatureInCelsius)
                 tair = App.ConvertFahrenheitToCelsius((double)tair);
@@ -328,9 +328,9 @@ namespace NorlaDor
             if (rh == null || tair == null)
                 return null;
 
-            if (rh < -32758.0)
+            if (rh < (int)ERROR_VALUES.CALC_ERR_CHK)
                 return rh;
-            if (tair < -32758.0)
+            if (tair < (int)ERROR_VALUES.CALC_ERR_CHK)
                 return tair;
 
             res = 0;

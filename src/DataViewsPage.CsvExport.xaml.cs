@@ -63,10 +63,10 @@ namespace NorlaDor
                         SaveFileDialog exportToCSV = new SaveFileDialog();
                         // DefaultExt adds the extension when the user types a bare name, so
                         // "job12" is saved as "job12.csv".
-                        exportToCSV.DefaultExt = "csv";                   
+                        exportToCSV.DefaultExt = App.CSVFile;                   
                         // The filter string holds two pairs of display text and pattern, separated
                         // by bars: csv files first, then all files.
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.Filter = App.CSVFormat;
                         // FilterIndex counts from 1, so 1 preselects the csv pair rather than "All
                         // files".
                         exportToCSV.FilterIndex = 1;
@@ -242,8 +242,8 @@ namespace NorlaDor
                         // A fresh dialog is built for each export, so no earlier path or filter
                         // choice carries over.
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // Cancel returns false here too. The H collection is then not copied and
@@ -381,8 +381,8 @@ namespace NorlaDor
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // A cancelled dialog skips all of the export except the finally.
@@ -520,8 +520,8 @@ namespace NorlaDor
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // Cancelling here skips the export; objevent is still set in the finally.
@@ -643,8 +643,8 @@ namespace NorlaDor
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // A cancelled dialog means nothing is copied or written.
@@ -767,8 +767,8 @@ namespace NorlaDor
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // Cancelling skips everything but the finally.
@@ -889,8 +889,8 @@ namespace NorlaDor
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // Cancel skips the export but still reaches the finally.
@@ -1010,8 +1010,8 @@ namespace NorlaDor
                         CultureInfo ci = new CultureInfo("en-US");
                         //save file dialog box 
                         SaveFileDialog exportToCSV = new SaveFileDialog();
-                        exportToCSV.DefaultExt = "csv";
-                        exportToCSV.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                        exportToCSV.DefaultExt = App.CSVFile;
+                        exportToCSV.Filter = App.CSVFormat;
                         exportToCSV.FilterIndex = 1;
 
                         // Cancel skips the export but still signals.

@@ -26,7 +26,7 @@ namespace NorlaDor {
         internal void
           createGraphMMS() {
             double
-                  InvalidMeasurement = -32758;
+                  InvalidMeasurement = (int)ERROR_VALUES.CALC_ERR_CHK;
             const int MaxNumberOfColumns = 14;
             int ii, jj;
             int cellsIndex;
@@ -270,7 +270,7 @@ namespace NorlaDor {
         internal void
           createGraphH() {
             double
-                  InvalidMeasurement = -32758;
+                  InvalidMeasurement = (int)ERROR_VALUES.CALC_ERR_CHK;
             const int MaxNumberOfColumns = 12;
             int ii, jj;
             int cellsIndex;

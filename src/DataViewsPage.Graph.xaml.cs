@@ -23,7 +23,7 @@ namespace NorlaDor
 
         internal void createGraph()
         {
-            const double e = -32758.0;
+            const double InvalidMeasurement = (int)ERROR_VALUES.CALC_ERR_CHK;
             string xseries;
             List<string> headers = new List<string>();
             List<int> indices = new List<int>();
@@ -144,7 +144,7 @@ namespace NorlaDor
                                     if ((value.ToString().Trim() != "") && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim()) && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim()))
                                     {
                                         dblValue = Double.Parse(value.ToString(), NumberFormatInfo.CurrentInfo);
-                                        if (dblValue <= e)
+                                        if (dblValue <= InvalidMeasurement)
                                             dblValue = 0.0;
 
                                         DateTime dt;
@@ -299,7 +299,7 @@ namespace NorlaDor
                                     if ((value.ToString().Trim() != "") && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidDataRepresentation.Trim()) && (value.ToString().Trim() != NorlaDor.Properties.Resources.InvalidRelDataRepresentation.Trim()))
                                     {
                                         dblValue = Double.Parse(value.ToString(), NumberFormatInfo.CurrentInfo);
-                                        if (dblValue <= e)
+                                        if (dblValue <= InvalidMeasurement)
                                             dblValue = 0.0;
 
                                         DateTime dt;

@@ -450,7 +450,7 @@ namespace NorlaDor
 
                     if (dataGridItemsList[i].Ts != null)
                     {
-                        if ((AirValueY > -32758d) && (DewPointValueY > -32758d))
+                        if ((AirValueY > (int)ERROR_VALUES.CALC_ERR_CHK) && (DewPointValueY > (int)ERROR_VALUES.CALC_ERR_CHK))
                         {
                             if (dataGridItemsList[i].Tdiff != null && Properties.Resources.InvalidDataRepresentation.Trim() != dataGridItemsList[i].Tdiff && "" != dataGridItemsList[i].Tdiff)
                             {
@@ -469,7 +469,7 @@ namespace NorlaDor
                     }
                     if (dataGridItemsList[i].TsIR != null)
                     {
-                        if ((SurfValueY > -32758d) && (DewPointValueY > -32758d))
+                        if ((SurfValueY > (int)ERROR_VALUES.CALC_ERR_CHK) && (DewPointValueY > (int)ERROR_VALUES.CALC_ERR_CHK))
                         {
                             if (dataGridItemsList[i].Tdiff != null && Properties.Resources.InvalidDataRepresentation.Trim() != dataGridItemsList[i].Tdiff && "" != dataGridItemsList[i].Tdiff)
                             {
@@ -533,7 +533,7 @@ namespace NorlaDor
             {
                 return null;
             }
-            else if (temperature < -32758d)
+            else if (temperature < (int)ERROR_VALUES.CALC_ERR_CHK)
             {
                 return temperature;
             }
@@ -556,7 +556,7 @@ namespace NorlaDor
             {
                 return null;
             }
-            else if (VapourPressure < -32758d)
+            else if (VapourPressure < (int)ERROR_VALUES.CALC_ERR_CHK)
             {   
                 return VapourPressure;
             }

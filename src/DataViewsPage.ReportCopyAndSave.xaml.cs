@@ -286,8 +286,8 @@ namespace NorlaDor
                 {
                     SaveFileDialog saveFileDialog1 = new SaveFileDialog();
 
-                    saveFileDialog1.DefaultExt = "csv";
-                    saveFileDialog1.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                    saveFileDialog1.DefaultExt = App.CSVFile;
+                    saveFileDialog1.Filter = App.CSVFormat;
                     saveFileDialog1.FilterIndex = 1;
 
                     if (saveFileDialog1.ShowDialog() == true)
@@ -407,8 +407,8 @@ namespace NorlaDor
                 {
                     SaveFileDialog saveFileDialog1 = new SaveFileDialog();
 
-                    saveFileDialog1.DefaultExt = "csv";
-                    saveFileDialog1.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                    saveFileDialog1.DefaultExt = App.CSVFile;
+                    saveFileDialog1.Filter = App.CSVFormat;
                     saveFileDialog1.FilterIndex = 1;
 
                     if (saveFileDialog1.ShowDialog() == true)
@@ -523,8 +523,8 @@ namespace NorlaDor
             {
                 SaveFileDialog saveFileDialog1 = new SaveFileDialog();
 
-                saveFileDialog1.DefaultExt = "csv";
-                saveFileDialog1.Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*";
+                saveFileDialog1.DefaultExt = App.CSVFile;
+                saveFileDialog1.Filter = App.CSVFormat;
                 saveFileDialog1.FilterIndex = 1;
 
                 if (saveFileDialog1.ShowDialog() == true)

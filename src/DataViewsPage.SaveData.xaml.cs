@@ -114,8 +114,8 @@ namespace NorlaDor
 
 				SaveFileDialog csvSaveFileDialog = new SaveFileDialog
 				{
-					DefaultExt = "csv",
-					Filter = @"csv Files (*.csv)|*.csv|All files (*.*)|*.*",
+					DefaultExt = App.CSVFile,
+					Filter = App.CSVFormat,
 					FilterIndex = 1
 				};
 

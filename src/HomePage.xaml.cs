@@ -156,7 +156,7 @@ namespace NorlaDor
             // Initialize the dialog box
             OpenFileDialog dlg = new OpenFileDialog
             {
-                Filter = "csv Files (*.csv)|*.csv|All files (*.*)|*.*"
+                Filter = App.CSVFormat
             };
 
             // Check the response of the user

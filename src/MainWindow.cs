@@ -1153,9 +1153,9 @@ namespace NorlaDor
             double Enth = 0.0;
             if (rh == null || tair == null)
                 return null;
-            if (rh < -32758.0)
+            if (rh < (int)ERROR_VALUES.CALC_ERR_CHK)
                 return rh;
-            if (tair < -32758.0)
+            if (tair < (int)ERROR_VALUES.CALC_ERR_CHK)
                 return tair;
 
             if (!metric)
@@ -1321,7 +1321,7 @@ namespace NorlaDor
                                             }
                                             if (val != null)
                                             {
-                                                if (val < -32758.0)
+                                                if (val < (int)ERROR_VALUES.CALC_ERR_CHK)
                                                 {
                                                     tmpdataInDouble[i] = val;
                                                 }
@@ -1576,7 +1576,7 @@ namespace NorlaDor
                                             }
                                             if (val != null)
                                             {
-                                                if (val < -32758.0)
+                                                if (val < (int)ERROR_VALUES.CALC_ERR_CHK)
                                                 {
                                                     tmpdataInDouble[i] = val;
                                                 }

@@ -326,7 +326,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.rel <= -32758)
+                if (this.rel <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidRelDataRepresentation.Trim();
                 }
@@ -355,7 +355,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.wme <= -32758)
+                if (this.wme <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -384,7 +384,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.rh <= -32758)
+                if (this.rh <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -413,7 +413,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tair <= -32758)
+                if (this.tair <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -442,7 +442,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tdew <= -32758)
+                if (this.tdew <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -471,7 +471,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tsIR <= -32758)
+                if (this.tsIR <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -500,7 +500,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.ts <=  -32758)
+                if (this.ts <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -529,7 +529,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.enthalpy <= -32758)
+                if (this.enthalpy <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -558,7 +558,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.absHumidity <= -32758)
+                if (this.absHumidity <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -587,7 +587,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.vapourpressure <= -32758)
+                if (this.vapourpressure <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -616,7 +616,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tdiff <= -32758)
+                if (this.tdiff <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }

@@ -301,7 +301,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.rh <= -32758)
+                if (this.rh <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -330,7 +330,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tair <= -32758)
+                if (this.tair <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -359,7 +359,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tdew <= -32758)
+                if (this.tdew <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -388,7 +388,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tsIR <= -32758)
+                if (this.tsIR <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -417,7 +417,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.ts <= -32758)
+                if (this.ts <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -446,7 +446,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.enthalpy <= -32758)
+                if (this.enthalpy <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -475,7 +475,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.absHumidity <= -32758)
+                if (this.absHumidity <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -503,7 +503,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.vapourpressure <= -32758)
+                if (this.vapourpressure <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
@@ -534,7 +534,7 @@ namespace NorlaDor
         {
             get
             {
-                if (this.tdiff <= -32758)
+                if (this.tdiff <= (int)ERROR_VALUES.CALC_ERR_CHK)
                 {
                     return Properties.Resources.InvalidDataRepresentation.Trim();
                 }
