@@ -27,14 +27,14 @@ namespace NorlaDor {
           createGraphMMS() {
             double
                   InvalidMeasurement = (int)ERROR_VALUES.CALC_ERR_CHK;
-            const int MaxNumberOfColumns = 14;
+            const int MaxNumberOfColumns = QuamerixData.NumberOfColumns;
             int ii, jj;
             int cellsIndex;
             String cellData = "", InvalidDataRepresentation, InvalidRelDataRepresentation;
 
             List<String> labels = new List<String>();
             List<int> newSelection = new List<int>();
-            GraphYAxis[] TelFlowsGraphAxesOptions = { GraphYAxis.None,  // Row number  
+            GraphYAxis[] graphAxesOptions = { GraphYAxis.None,  // Row number  
 	GraphYAxis.None,  // Date 
 	GraphYAxis.Temperature, // Rel
 	GraphYAxis.Temperature, // Wme
@@ -54,7 +54,6 @@ namespace NorlaDor {
             int[] indexConvert = new int[MaxNumberOfColumns];
             int updateIndexConvert = 0;
             columnsHeaders = QuamerixData.ColumnsHeaders.Split(',');
-            columnsHeaders[4] = "%RH";
             columnsHeaders[4] = "%RH";
 
             MainChart.Series.Clear();
@@ -237,7 +236,7 @@ namespace NorlaDor {
                 MainChart.Series[jj].MarkerColor = seriesColors[jj];
                 MainChart.Series[jj].MarkerBorderColor = seriesColors[jj];
                 MainChart.Series[jj].MarkerBorderWidth = 1;
-                if (TelFlowsGraphAxesOptions[newSelection[rowI]] != GraphYAxis.Humiditiy)
+                if (graphAxesOptions[newSelection[rowI]] != GraphYAxis.Humiditiy)
                   {
                     //set the axis as the secondary so they appear on the right and don't cover data
                     MainChart.Series[jj].YAxisType = System.Windows.Forms.DataVisualization.Charting.AxisType.Secondary;
@@ -271,14 +270,14 @@ namespace NorlaDor {
           createGraphH() {
             double
                   InvalidMeasurement = (int)ERROR_VALUES.CALC_ERR_CHK;
-            const int MaxNumberOfColumns = 12;
+            const int MaxNumberOfColumns = QuamerixDataH.NumberOfColumns;
             int ii, jj;
             int cellsIndex;
             String cellData = "", InvalidDataRepresentation, InvalidRelDataRepresentation;
 
             List<String> labels = new List<String>();
             List<int> newSelection = new List<int>();
-            GraphYAxis[] TelFlowsGraphAxesOptions = { GraphYAxis.None,  // Row number  
+            GraphYAxis[] graphAxesOptions = { GraphYAxis.None,  // Row number  
 	GraphYAxis.None,  // Date 
 	GraphYAxis.Humiditiy, // RH
 	GraphYAxis.Temperature, // Ta
@@ -296,7 +295,6 @@ namespace NorlaDor {
             int[] indexConvert = new int[MaxNumberOfColumns];
             int updateIndexConvert = 0;
             columnsHeaders = QuamerixDataH.ColumnsHeadersH.Split(',');
-            columnsHeaders[2] = "%RH";
             columnsHeaders[2] = "%RH";
 
             MainChart.Series.Clear();
@@ -482,7 +480,7 @@ namespace NorlaDor {
                 MainChart.Series[jj].MarkerColor = seriesColors[jj];
                 MainChart.Series[jj].MarkerBorderColor = seriesColors[jj];
                 MainChart.Series[jj].MarkerBorderWidth = 1;
-                if (TelFlowsGraphAxesOptions[newSelection[rowI]] != GraphYAxis.Humiditiy)
+                if (graphAxesOptions[newSelection[rowI]] != GraphYAxis.Humiditiy)
                   {
                     //set the axis as the secondary so they appear on the right and don't cover data
                     MainChart.Series[jj].YAxisType = System.Windows.Forms.DataVisualization.Charting.AxisType.Secondary;

@@ -32,11 +32,10 @@ namespace NorlaDor
             int numGraphLines = 0;
             if (App.deviceNo == "7750")
             {
-                int[] cols = new int[12];
-                int[] sIndices = new int[12];
+                int[] cols = new int[QuamerixDataH.NumberOfColumns];
+                int[] sIndices = new int[QuamerixDataH.NumberOfColumns];
                 int si = 0;
                 columnsHeaders = QuamerixDataH.ColumnsHeadersH.Split(',');
-                columnsHeaders[2] = "%RH";
                 columnsHeaders[2] = "%RH";
                 MainChart.Series.Clear();
                 InitChartCOnfiguration();
@@ -100,7 +99,7 @@ namespace NorlaDor
                     }
                 }
 
-                for (i = 0; i < 12; i++)
+                for (i = 0; i < QuamerixDataH.NumberOfColumns; i++)
                 {
                     if (cols[i] > 1)
                     {
@@ -110,7 +109,7 @@ namespace NorlaDor
                     }
                 }
 
-                for (i = 0; i < 12; i++)
+                for (i = 0; i < QuamerixDataH.NumberOfColumns; i++)
                 {
                     if (cols[i] > 1)
                     {
@@ -128,7 +127,7 @@ namespace NorlaDor
                     GraphSeries[i].Name = headers[i];
                 }
 
-                for (int c = 0; c < 12; c++)
+                for (int c = 0; c < QuamerixDataH.NumberOfColumns; c++)
                 {
                     double dblValue;
                     int cIndex = sIndices[c];
@@ -187,12 +186,11 @@ namespace NorlaDor
             }
             if (App.deviceNo == "8800" || App.deviceNo == "9800")
             {
-                int[] cols = new int[14];
-                int[] sIndices = new int[14];
+                int[] cols = new int[QuamerixData.NumberOfColumns];
+                int[] sIndices = new int[QuamerixData.NumberOfColumns];
                 int si = 0;
                 columnsHeaders = QuamerixData.ColumnsHeaders.Split(',');
                 yAxis = new[] { GraphYAxis.None, GraphYAxis.None, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Humiditiy, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.Temperature, GraphYAxis.None };
-                columnsHeaders[4] = "%RH";
                 columnsHeaders[4] = "%RH";
                 MainChart.Series.Clear();
                 InitChartCOnfiguration();
@@ -256,7 +254,7 @@ namespace NorlaDor
                     }
                 }
 
-                for (i = 0; i < 14; i++)
+                for (i = 0; i < QuamerixData.NumberOfColumns; i++)
                 {
                     if (cols[i] > 1)
                     {
@@ -266,7 +264,7 @@ namespace NorlaDor
                     }
                 }
 
-                for (i = 0; i < 14; i++)
+                for (i = 0; i < QuamerixData.NumberOfColumns; i++)
                 {
                     if (cols[i] > 1)
                     {
@@ -283,7 +281,7 @@ namespace NorlaDor
                     GraphSeries[i].Name = headers[i];
                 }
 
-                for (int c = 0; c < 14; c++)
+                for (int c = 0; c < QuamerixData.NumberOfColumns; c++)
                 {
                     double dblValue;
                     int cIndex = sIndices[c];
