@@ -1163,39 +1163,16 @@ namespace NorlaDor
                 tair = App.ConvertFahrenheitToCelsius((double)tair);
             }
 
-            double val = 6.112;
-            double? a = rh;
-            double? a1 = val * a;
-            val = 17.62;
-            var a2 = tair;
-            var a3 = val * a2;
-            val = 243.12;
-            var a4 = tair;
-            var a5 = val + a4;
-            double? a6 = a3 / a5;
-            double? exppressure = Math.Exp((double)a6);
-            double? kpaVal = a1 * exppressure / 100.0;
-            double pressure = (double)kpaVal;
+            double pressure = (double)(6.112 * rh * Math.Exp((double)(17.62 * tair / (243.12 + tair))) / 100.0);
             double W = 0.622 * pressure / (1013.25 - pressure);
             if (!metric)
             {
-                val = 1.00545;
-                var b1 = tair;
-                var b2 = val * b1;
-                val = 2500.827;
-                Double val1 = 1.85894;
-                var b3 = tair;
-                var b4 = val1 * b3;
-                var b5 = val + b4;
-                double? b6 = b5 * W;
-                double? b7 = b2 + b6;
-                Enth = (double)b7;
+                Enth = (double)(1.00545 * tair + (2500.827 + 1.85894 * tair) * W);
             }
             else
             {
 
-                double? c = tair * 9 / 5;
-                double Tair_in_F = (double)c + 32.0;
+                double Tair_in_F = (double)(tair * 9 / 5) + 32.0;
                 Enth = 0.240148 * Tair_in_F + (1061 + 0.444 * Tair_in_F) * W;
             }
 
