@@ -54,8 +54,8 @@ namespace NorlaDor
         {
             ReadTimeOutFlag = true;
         }
-        private byte[] sensorData = new byte[64];
-        private byte[] sensorDataMMS3 = new byte[80];
+        private byte[] sensorData = new byte[maxByteLengthForSensorValue];
+        private byte[] sensorDataMMS3 = new byte[maxByteLengthForSensorValueMMS3];
         private int sensorDataIndex = 0;
         private int sensorDataBytesToRead = 0;
         private readonly int[] sensorModeBytes = 
@@ -108,8 +108,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[15];
 
-            commandBytes[0] = 0x02; //2
-            commandBytes[1] = 0x5C; //92
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.SET_LOG_PARAMETERS_CMD;
             commandBytes[2] = 0x08; //8
             commandBytes[3] = 0x00; //0
 
@@ -134,8 +134,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10]; //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02; //2
-            commandBytes[1] = 0x5F; //95
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.USB_GET_LOGGING_STATUS;
             commandBytes[2] = 0x00; //0
             commandBytes[3] = 0x00; //0
 
@@ -151,9 +151,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;     //2
-            commandBytes[0] = 0x02; //2
-            commandBytes[1] = 0x5D; //93
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.STOP_LOGGING_CMD;
             commandBytes[2] = 0x00; //0
             commandBytes[3] = 0x00; //0
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -165,8 +164,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10]; //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;//2
-            commandBytes[1] = 0x5E; //94
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.GET_ADC_COUNT_COMMAND;
             commandBytes[2] = 0x01; //1
             commandBytes[3] = 0x00; //0
             commandBytes[4] = AdcChannel;
@@ -209,8 +208,8 @@ namespace NorlaDor
             while (notFound)
             {
                 string[] ports = SerialPort.GetPortNames();
-                commandBytes[0] = 0x02; //2
-                commandBytes[1] = 0x42; //66
+                commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+                commandBytes[1] = (byte)HardwareCommands.GET_SERIALNUM_CMD;
                 commandBytes[2] = 0x00; //0
                 commandBytes[3] = 0x00; //0
                 foreach (string port in ports)
@@ -390,7 +389,7 @@ namespace NorlaDor
                             responseData[i] = (byte)serialPort.ReadByte();
                             dataCounter++;
                         }
-                        if (responseData[0] == 0x02 && responseData[1] == command[1] && responseData[3] == 0x00)
+                        if (responseData[0] == (byte)HardwareCommands.START_OF_MSG && responseData[1] == command[1] && responseData[3] == 0x00)
                         {
                             for (int i = 0; i < (responseData[2] + checkSumBytesCount); i++)
                             {
@@ -2847,8 +2846,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02; //2
-            commandBytes[1] = 0x41; //65
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.SHUT_DOWN_CMD;
             commandBytes[2] = 0x00; //0
             commandBytes[3] = 0x00; //0
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -2863,8 +2862,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02; //2
-            commandBytes[1] = 0x44; //68
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.UPDATE_FIRMWARE_CMD;
             commandBytes[2] = 0x00;//0
             commandBytes[3] = 0x00; //0
 
@@ -2880,8 +2879,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x42;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.GET_SERIALNUM_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] = 0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -2901,8 +2900,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[18];
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x43;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.ACCEPT_PASSWORD_CMD;
             commandBytes[2] = 0x0a;
             commandBytes[3] = 0x00;
 
@@ -2921,8 +2920,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x45;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.GET_VERNUM_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] = 0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -2943,8 +2942,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x48;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.INITIALIZE_EEPROM_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] = 0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -2961,8 +2960,8 @@ namespace NorlaDor
         {
             var commandBytes = new byte[15];     //4 bytes command length + 4 bytes checksum length + 1 bytes sensor data length + 6 extra required by processCommand methods
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x49;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.LIST_MAIN_EEPROM_CMD;
             commandBytes[2] = 0x05;
             commandBytes[3] = 0x00;
 
@@ -2988,8 +2987,8 @@ namespace NorlaDor
         {
             var commandBytes = new byte[15];     //4 bytes command length + 4 bytes checksum length + 1 bytes sensor data length + 6 extra required by processCommand methods
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x49;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.LIST_MAIN_EEPROM_CMD;
             commandBytes[2] = 0x05;
             commandBytes[3] = 0x00;
 
@@ -3019,8 +3018,8 @@ namespace NorlaDor
                 return responceBytes;
             }
             var commandBytes = new byte[10];
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x4a;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.LIST_PROBE_EEPROM_CMD;
             commandBytes[2] = 0x03;
             commandBytes[3] = 0x00;
             commandBytes[4] = addressBytes[0];
@@ -3040,8 +3039,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x4b;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.GET_RTC_DATE_AND_TIME_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] = 0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -3064,8 +3063,8 @@ namespace NorlaDor
             }
             var commandBytes = new byte[18];     //4 bytes command length + 4 bytes checksum length + 7 bytes data length + 6 extra required by processCommand methods
 
-            commandBytes[0] = 0x02;      //0x02 is 2
-            commandBytes[1] = 0x4c;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.SET_RTC_DATE_AND_TIME_CMD;
             commandBytes[2] = 0x07;        //0x07 is 7
             commandBytes[3] = 0x00;
 
@@ -3084,8 +3083,8 @@ namespace NorlaDor
                 return false;
             var commandBytes = new byte[18];     //4 bytes command length + 4 bytes checksum length + 6 bytes data length + 6 extra required by processCommand methods
 
-            commandBytes[0] = 0x02; //0x02 is 2
-            commandBytes[1] = 0x4d;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.SET_SERIALNUM_CMD;
             commandBytes[2] = 0x06;   //0x06 is 6
             commandBytes[3] = 0x00;
 
@@ -3104,8 +3103,8 @@ namespace NorlaDor
 
             var commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02; //0x02 is 2
-            commandBytes[1] = 0x4e;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.GET_PROBE_SERNUM_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] =0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -3123,8 +3122,8 @@ namespace NorlaDor
         {
             byte[] commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x4f;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.RESET_LOG_POINTER_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] = 0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -3136,8 +3135,8 @@ namespace NorlaDor
         {
             var commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 2 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x50;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.GET_LOG_POINTER_CMD;
             commandBytes[2] = 0x00;
             commandBytes[3] = 0x00;
             var response = processCommand(commandBytes, serialCommandLength, false);
@@ -3157,8 +3156,8 @@ namespace NorlaDor
         {
             var commandBytes = new byte[10];     //4 bytes command length + 4 bytes checksum length + 1 bytes data length + 1 extra required by processCommand method
 
-            commandBytes[0] = 0x02;
-            commandBytes[1] = 0x56;
+            commandBytes[0] = (byte)HardwareCommands.START_OF_MSG;
+            commandBytes[1] = (byte)HardwareCommands.SET_UNITS_CMD;
             commandBytes[2] = 0x01;
             commandBytes[3] = 0x00;
             commandBytes[0x04] = unit;      //0x04 is 4 index
