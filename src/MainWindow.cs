@@ -256,19 +256,19 @@ namespace NorlaDor
                 xmldoc.Load(path);
                 XmlNodeList devlist = xmldoc.SelectNodes($"QuamerixSoftware/Devices/Device");
 
-                List<string> list1 = new List<string>();
-                string outputRes = string.Empty;  //Device Complte information
+                List<string> deviceInfoList = new List<string>();
+                string deviceInfo = string.Empty;  //Device Complte information
                 string outputDeviceName = string.Empty;//Device Name Only
-                string outputRes1 = string.Empty;//Language name Only
-                string outputres2 = string.Empty; //Version Identitifcation Index only 
-                string outputres5 = string.Empty; //Version Number only
-                string outputres4 = string.Empty; //Version Number comment
-                string outputres6 = string.Empty;
-                bool outputres7 = false;
-                string outputres8 = string.Empty;
-                string outputres9 = string.Empty;
-                bool outputres10 = false;
-                list1.Clear();
+                string languageName = string.Empty;//Language name Only
+                string deviceInfoText = string.Empty;
+                string versionNumber = string.Empty; //Version Number only
+                string versionComment = string.Empty; //Version Number comment
+                string versionIndex = string.Empty; //Version Identitifcation Index only
+                bool isLatestVersion = false;
+                string hexFilePath = string.Empty;
+                string hexFileName = string.Empty;
+                bool isLatestParsed = false;
+                deviceInfoList.Clear();
                 AllVersions.Clear();
                 bool FrmWareUptodate = false;
 
@@ -298,8 +298,8 @@ namespace NorlaDor
                                 if (item2.FirstChild.Name == "LanguageName")
                                 {
                                     outputDeviceName = item.FirstChild.InnerText;
-                                    outputRes1 = item2.FirstChild.InnerText;
-                                    outputRes = item.FirstChild.InnerText + "       " + item2.FirstChild.InnerText;
+                                    languageName = item2.FirstChild.InnerText;
+                                    deviceInfo = item.FirstChild.InnerText + "       " + item2.FirstChild.InnerText;
                                 }
 
                                 //Version Node found
@@ -327,46 +327,46 @@ namespace NorlaDor
                                                     //Get the Version Identification Index
                                                     if (item5.Name == "Index")
                                                     {
-                                                        outputres6 = item5.InnerText;
-                                                        outputRes = outputRes + "       " + item5.InnerText;
+                                                        versionIndex = item5.InnerText;
+                                                        deviceInfo = deviceInfo + "       " + item5.InnerText;
                                                     }
 
                                                     //Get the latest version flag
                                                     if (item5.Name == "IsLatest")
                                                     {
-                                                        outputres10 =  Boolean.TryParse(item5.InnerText,out outputres7);
-                                                        outputRes = outputRes + "       " + item5.InnerText;
+                                                        isLatestParsed =  Boolean.TryParse(item5.InnerText,out isLatestVersion);
+                                                        deviceInfo = deviceInfo + "       " + item5.InnerText;
                                                     }
 
                                                     //Get the HEX file Path
                                                     if (item5.Name == "FWurl")
                                                     {
-                                                        outputres8 = item5.InnerText;
-                                                        outputRes = outputRes + "       " + item5.InnerText;
+                                                        hexFilePath = item5.InnerText;
+                                                        deviceInfo = deviceInfo + "       " + item5.InnerText;
                                                     }
 
                                                     //Get the HEX file Name
                                                     if (item5.Name == "HexFileName")
                                                     {
-                                                        outputres9 = item5.InnerText;
-                                                        outputRes = outputRes + "       " + item5.InnerText;
+                                                        hexFileName = item5.InnerText;
+                                                        deviceInfo = deviceInfo + "       " + item5.InnerText;
                                                     }
 
                                                     //Get the Version Comment
                                                     if (item5.Name == "VersionComment")
                                                     {
-                                                        outputres4 = item5.InnerText;
-                                                        outputRes = outputRes + "       " + item5.InnerText;
+                                                        versionComment = item5.InnerText;
+                                                        deviceInfo = deviceInfo + "       " + item5.InnerText;
                                                     }
                                                     
                                                     //Get the Version Number
                                                     if (item5.Name == "VersionNumber")
                                                     {
-                                                        outputres5 = item5.InnerText;
-                                                        outputRes = outputRes + "       " + item5.InnerText;
+                                                        versionNumber = item5.InnerText;
+                                                        deviceInfo = deviceInfo + "       " + item5.InnerText;
 
                                                         if (string.Compare(inputdevcname.Trim(), outputDeviceName.Trim(), true) == 0 &&
-                                                                                string.Compare(inputlangname.Trim(), outputRes1.Trim(), true) == 0)
+                                                                                string.Compare(inputlangname.Trim(), languageName.Trim(), true) == 0)
                                                         {
                                                             //Add all the firmware versions of device and language combinations
                                                             AllVersions.Add(item5.InnerText);
@@ -374,23 +374,23 @@ namespace NorlaDor
                                                     }
                                                 }
                                                 if (string.Compare(inputdevcname.Trim(), outputDeviceName.Trim(), true) == 0 &&
-                                                           string.Compare(inputlangname.Trim(), outputRes1.Trim(), true) == 0)
+                                                           string.Compare(inputlangname.Trim(), languageName.Trim(), true) == 0)
                                                 {
 
                                                     //Requested version found
-                                                    if (string.Compare(inputverno.Trim(), outputres5.Trim(), true) == 0)
+                                                    if (string.Compare(inputverno.Trim(), versionNumber.Trim(), true) == 0)
                                                     {
                                                         AllVersions.Clear();
-                                                        list1.Clear();
-                                                        outputRes = string.Empty;
-                                                        fwhxfileinfo.hexfilepath = outputres8;
-                                                        fwhxfileinfo.hexfilename = outputres9;
-                                                        fwhxfileinfo.IslatestVer = outputres7;
-                                                        fwhxfileinfo.vernum = outputres5;
+                                                        deviceInfoList.Clear();
+                                                        deviceInfo = string.Empty;
+                                                        fwhxfileinfo.hexfilepath = hexFilePath;
+                                                        fwhxfileinfo.hexfilename = hexFileName;
+                                                        fwhxfileinfo.IslatestVer = isLatestVersion;
+                                                        fwhxfileinfo.vernum = versionNumber;
                                                         fwhxfileinfo.isfoundhexfile = true;
-                                                        fwhxfileinfo.vercomment = outputres4;
-                                                        outputRes = outputres5 + "  " + outputres7.ToString() + "  " + outputres8 + "  " + outputres9;
-                                                        AllVersions.Add(outputres5);
+                                                        fwhxfileinfo.vercomment = versionComment;
+                                                        deviceInfo = versionNumber + "  " + isLatestVersion.ToString() + "  " + hexFilePath + "  " + hexFileName;
+                                                        AllVersions.Add(versionNumber);
                                                         FrmWareUptodate = true;
                                                         break;
                                                     }
@@ -398,19 +398,19 @@ namespace NorlaDor
                                                     if (string.IsNullOrWhiteSpace(inputverno))
                                                     {
                                                         //Get the HEX file Path only if this is the latest version
-                                                        if (outputres7)
+                                                        if (isLatestVersion)
                                                         {
                                                             AllVersions.Clear();
-                                                            list1.Clear();
-                                                            outputRes = string.Empty;
-                                                            fwhxfileinfo.hexfilename = outputres9;
-                                                            fwhxfileinfo.hexfilepath = outputres8;
-                                                            fwhxfileinfo.IslatestVer = outputres7;
-                                                            fwhxfileinfo.vernum = outputres5;
+                                                            deviceInfoList.Clear();
+                                                            deviceInfo = string.Empty;
+                                                            fwhxfileinfo.hexfilename = hexFileName;
+                                                            fwhxfileinfo.hexfilepath = hexFilePath;
+                                                            fwhxfileinfo.IslatestVer = isLatestVersion;
+                                                            fwhxfileinfo.vernum = versionNumber;
                                                             fwhxfileinfo.isfoundhexfile = true;
-                                                            fwhxfileinfo.vercomment = outputres4;
-                                                            outputRes = outputres5 + "  " + outputres7.ToString() + "  " + outputres8 + "  " + outputres9;
-                                                            AllVersions.Add(outputres5);
+                                                            fwhxfileinfo.vercomment = versionComment;
+                                                            deviceInfo = versionNumber + "  " + isLatestVersion.ToString() + "  " + hexFilePath + "  " + hexFileName;
+                                                            AllVersions.Add(versionNumber);
                                                             FrmWareUptodate = true;
                                                             break;
                                                         }
@@ -420,14 +420,14 @@ namespace NorlaDor
                                         }
                                     }
                                 }
-                                list1.Add(outputRes);
+                                deviceInfoList.Add(deviceInfo);
                             }
                         }
                     }
                 }
 
-                foreach (string item0 in list1)
-                    outputres2 = outputres2 + item0 + "\n";
+                foreach (string deviceInfoLine in deviceInfoList)
+                    deviceInfoText = deviceInfoText + deviceInfoLine + "\n";
 
             }
             return fwhxfileinfo;
@@ -447,7 +447,7 @@ namespace NorlaDor
                 xmldoc.Load(path);
                 XmlNodeList devlist = xmldoc.SelectNodes($"QuamerixSoftware/Devices/Device");
 
-                string outputRes1 = string.Empty;//Language name Only
+                string languageName = string.Empty;//Language name Only
                 string outputDeviceName = string.Empty;//Device Name Only
                 bool IslatestVer1 = false;
                 bool FrmWareUptodate1 = false;
@@ -477,7 +477,7 @@ namespace NorlaDor
                                 if (item2.FirstChild.Name == "LanguageName")
                                 {
                                     outputDeviceName = item.FirstChild.InnerText;
-                                    outputRes1 = item2.FirstChild.InnerText;
+                                    languageName = item2.FirstChild.InnerText;
                                 }
 
                                 //Version Node found
@@ -511,7 +511,7 @@ namespace NorlaDor
                                                     if (item5.Name == "VersionNumber")
                                                     {
                                                         if (string.Compare(inputdevcname.Trim(), outputDeviceName.Trim(), true) == 0 &&
-                                                                                string.Compare(inputlangname.Trim(), outputRes1.Trim(), true) == 0)
+                                                                                string.Compare(inputlangname.Trim(), languageName.Trim(), true) == 0)
                                                         {
                                                             //Add all the firmware versions of device, language and sub language combinations
                                                             listVersionNumbers.Add(item5.InnerText);
@@ -527,14 +527,13 @@ namespace NorlaDor
                                                     if (item5.Name.Trim() == "IsLatest")
                                                     {
                                                         if (string.Compare(inputdevcname.Trim(), outputDeviceName.Trim(), true) == 0 &&
-                                                                                string.Compare(inputlangname.Trim(), outputRes1.Trim(), true) == 0)
+                                                                                string.Compare(inputlangname.Trim(), languageName.Trim(), true) == 0)
                                                         {
-                                                            var outputres7 = item5.InnerText;
-                                                            bool outputres10 = false;
-                                                            bool outputres8 = Boolean.TryParse(item5.InnerText, out outputres10);
-                                                            if (outputres8)
+                                                            bool isLatestVersion = false;
+                                                            bool isLatestParsed = Boolean.TryParse(item5.InnerText, out isLatestVersion);
+                                                            if (isLatestParsed)
                                                             {
-                                                                if (outputres10)
+                                                                if (isLatestVersion)
                                                                 {
                                                                     //Found the latest FW Version
                                                                     IslatestVer1 = true;
@@ -562,7 +561,7 @@ namespace NorlaDor
         {
             bool isallxmldatavalid = false;
             bool IsDevListRead = true;
-            int outputres11 = 0;
+            int latestVersionCount = 0;
             try
             {
                
@@ -579,8 +578,8 @@ namespace NorlaDor
                     xmldoc.Load(path);
                     XmlNodeList devlist = xmldoc.SelectNodes($"QuamerixSoftware/Devices/Device");
 
-                    string outputRes1 = string.Empty;//Device Name Only
-                    string outputDeviceName = string.Empty;//Language name Only
+                    string languageName = string.Empty;//Language name Only
+                    string outputDeviceName = string.Empty;//Device Name Only
                     bool validdataerrorfound = false;
                     List<int> ListOfVersionIndex = new List<int>();
                     List<bool> ListOfIsLatestInXml = new List<bool>();
@@ -614,7 +613,7 @@ namespace NorlaDor
                                     if (item2.FirstChild.Name == "LanguageName")
                                     {
                                         outputDeviceName = item.FirstChild.InnerText;
-                                        outputRes1 = item2.FirstChild.InnerText;
+                                        languageName = item2.FirstChild.InnerText;
                                     }
                                     else
                                     {
@@ -674,27 +673,26 @@ namespace NorlaDor
                                                         //Get the Version Identification Index
                                                         if (item5.Name.Trim() == "Index")
                                                         {
-                                                            bool outputres9 = false;
-                                                            var outputres10 = item5.InnerText;
+                                                            bool isValidEntry = false;
                                                             int indexvalue = 0;
-                                                            bool outputres12 = int.TryParse(item5.InnerText, out indexvalue);
-                                                            if (outputres12)
+                                                            bool isIndexParsed = int.TryParse(item5.InnerText, out indexvalue);
+                                                            if (isIndexParsed)
                                                             {
                                                                 if (indexvalue > 0)
                                                                 {
                                                                     if (!ListOfVersionIndex.Contains(indexvalue))
                                                                     {
                                                                         ListOfVersionIndex.Add(indexvalue);
-                                                                        outputres9 = true;
+                                                                        isValidEntry = true;
                                                                     }
                                                                     else 
                                                                     {
-                                                                        outputres9 = false;
+                                                                        isValidEntry = false;
                                                                     }
                                                                 }
                                                             }
 
-                                                            if (!outputres9)
+                                                            if (!isValidEntry)
                                                             {
                                                                 IsDevListRead = false;
                                                                 isallxmldatavalid = false;
@@ -706,16 +704,15 @@ namespace NorlaDor
                                                         //Get the latest version flag
                                                         if (item5.Name.Trim() == "IsLatest")
                                                         {
-                                                            bool outputres9 = false;
-                                                            var outputres7 = item5.InnerText;
-                                                            bool outputres10 = false;
-                                                            bool outputres8 = Boolean.TryParse(item5.InnerText, out outputres10);
-                                                            if (outputres8)
+                                                            bool isValidEntry = false;
+                                                            bool isLatestVersion = false;
+                                                            bool isLatestParsed = Boolean.TryParse(item5.InnerText, out isLatestVersion);
+                                                            if (isLatestParsed)
                                                             {
-                                                                if ((outputres10) || !(outputres10))
+                                                                if ((isLatestVersion) || !(isLatestVersion))
                                                                 {
-                                                                    ListOfIsLatestInXml.Add(outputres10);
-                                                                    outputres9 = true;
+                                                                    ListOfIsLatestInXml.Add(isLatestVersion);
+                                                                    isValidEntry = true;
 
                                                                 }
                                                                 countIslesttrues = 0;
@@ -724,12 +721,12 @@ namespace NorlaDor
                                                                     if (listitem)
                                                                         countIslesttrues++;
                                                                 }
-                                                                outputres11 = countIslesttrues;
+                                                                latestVersionCount = countIslesttrues;
                                                                 if (countIslesttrues > 1)
-                                                                    outputres9 = false;
+                                                                    isValidEntry = false;
                                                             }
 
-                                                            if (!outputres9)
+                                                            if (!isValidEntry)
                                                             {
                                                                 IsDevListRead = false;
                                                                 isallxmldatavalid = false;
@@ -766,7 +763,7 @@ namespace NorlaDor
                                                         if (item5.Name.Trim() == "VersionNumber")
                                                         {
                                                             if (string.Compare(inputdevcname.Trim(), outputDeviceName.Trim(), true) == 0 &&
-                                                                                    string.Compare(inputlangname.Trim(), outputRes1.Trim(), true) == 0)
+                                                                                    string.Compare(inputlangname.Trim(), languageName.Trim(), true) == 0)
                                                             {
                                                                 if (string.IsNullOrWhiteSpace(item5.InnerText) ||
                                                                     listVersionNumbers.Contains(item5.InnerText))
@@ -812,7 +809,7 @@ namespace NorlaDor
                         }
                     }
                 }
-                if (IsDevListRead && listVersionNumbers.Count > 0 && outputres11 == 1)
+                if (IsDevListRead && listVersionNumbers.Count > 0 && latestVersionCount == 1)
                     isallxmldatavalid = true;
                 else
                     isallxmldatavalid = false;
@@ -1823,13 +1820,13 @@ namespace NorlaDor
 
               
 
-            string outputres2 = string.Empty;
+            string columnHeadersText = string.Empty;
             foreach (string item in columnHeaders)
                 // The name after the trailing comma is empty; skipping it keeps one trailing comma.
                 if (item.Length > 0)
-                    outputres2 = outputres2 + item + ",";
+                    columnHeadersText = columnHeadersText + item + ",";
 
-            QuamerixData.ColumnsHeaders = outputres2;
+            QuamerixData.ColumnsHeaders = columnHeadersText;
             Properties.Settings.Default.HumidityCalcationValue = 0;
             Properties.Settings.Default.Save();             
         }
@@ -3292,13 +3289,13 @@ namespace NorlaDor
             dataViewsPage.dataGrid.Columns["Rel"].DisplayIndex = 2;
             dataViewsPage.dataGrid.Columns["Wme"].DisplayIndex = 3;
 
-            string outputres2 = string.Empty;
+            string columnHeadersText = string.Empty;
             foreach (string item in columnHeaders)
                 // The name after the trailing comma is empty; skipping it keeps one trailing comma.
                 if (item.Length > 0)
-                    outputres2 = outputres2 + item + ",";
+                    columnHeadersText = columnHeadersText + item + ",";
 
-            QuamerixData.ColumnsHeaders = outputres2;
+            QuamerixData.ColumnsHeaders = columnHeadersText;
             Properties.Settings.Default.HumidityCalcationValue = 0;
             Properties.Settings.Default.Save();
         }
@@ -3336,13 +3333,13 @@ namespace NorlaDor
 
             dataViewsPage.dataGrid.Columns[11].HeaderText = Properties.Resources.SerialNumber;//Device serial number
 
-            string outputres2 = string.Empty;
+            string columnHeadersText = string.Empty;
             foreach (string item in columnHeaders)
                 // The name after the trailing comma is empty; skipping it keeps one trailing comma.
                 if (item.Length > 0)
-                    outputres2 = outputres2 + item + ",";
+                    columnHeadersText = columnHeadersText + item + ",";
 
-            QuamerixData.ColumnsHeaders = outputres2;
+            QuamerixData.ColumnsHeaders = columnHeadersText;
             Properties.Settings.Default.HumidityCalcationValue = 0;
             Properties.Settings.Default.Save();
         }
