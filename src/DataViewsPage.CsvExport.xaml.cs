@@ -1,6 +1,6 @@
 /*
  * Builds a CSV export of the page's recorded readings and writes it to a file the user picks in a
- * save dialog. threadcallH picks one of eight export blocks using App.deviceNo and, for imported
+ * save dialog. exportToCsv picks one of eight export blocks using App.deviceNo and, for imported
  * CSV data, App.MMS2CsvFile. Each block uses one of two pairings: QuamerixDataCollection with the
  * QuamerixData.ColumnsHeaders template, or QuamerixDataCollectionH with
  * QuamerixDataH.ColumnsHeadersH. Every block builds the whole text in memory first: a job
@@ -34,7 +34,7 @@ namespace NorlaDor
         /// header indexes they overwrite, how far the header loop runs, and which cells each row
         /// holds.
         /// </summary>
-        private void threadcallH(object dd) 
+        private void exportToCsv(object state) 
         {
             // "8800" and "9800" share one set of layouts. The comparison is an exact,
             // case-sensitive string match, so any other text falls through to the 7750 test or to

@@ -28,12 +28,12 @@ namespace NorlaDor
             jobDescription = LocationList.Text;
             objevent.Reset();
 
-            System.Threading.Thread PreviewThread = new System.Threading.Thread(new ParameterizedThreadStart(threadcallH));
-            PreviewThread.CurrentUICulture = new CultureInfo("en-US");
-            PreviewThread.CurrentCulture = new CultureInfo("en-US");
-            PreviewThread.SetApartmentState(System.Threading.ApartmentState.STA);
-            PreviewThread.Priority = System.Threading.ThreadPriority.Highest;
-            PreviewThread.Start();       
+            System.Threading.Thread exportThread = new System.Threading.Thread(new ParameterizedThreadStart(exportToCsv));
+            exportThread.CurrentUICulture = new CultureInfo("en-US");
+            exportThread.CurrentCulture = new CultureInfo("en-US");
+            exportThread.SetApartmentState(System.Threading.ApartmentState.STA);
+            exportThread.Priority = System.Threading.ThreadPriority.Highest;
+            exportThread.Start();       
             objevent.WaitOne();          
         }
 

@@ -231,17 +231,17 @@ namespace NorlaDor
 
                 if (dataGrid.DataSource == QuamerixDataCollectionH)
                 {
-                    objThread1 = new Thread(new ParameterizedThreadStart(threadcallsaveH));
+                    saveThread = new Thread(new ParameterizedThreadStart(saveReadingsH));
                 }
                 else
                 {
-                    objThread1 = new Thread(new ParameterizedThreadStart(threadcallsave));
+                    saveThread = new Thread(new ParameterizedThreadStart(saveReadings));
                 }
-                objThread1.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
-                objThread1.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-                objThread1.SetApartmentState(ApartmentState.STA);
-                objThread1.Priority = ThreadPriority.Highest;
-                objThread1.Start();
+                saveThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+                saveThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                saveThread.SetApartmentState(ApartmentState.STA);
+                saveThread.Priority = ThreadPriority.Highest;
+                saveThread.Start();
 
                 if (!String.IsNullOrEmpty(LocationList.Text))
                 {
@@ -255,7 +255,7 @@ namespace NorlaDor
             }
         }
 
-        private void threadcallsave(Object dd)
+        private void saveReadings(Object state)
         {
             try
             {
@@ -377,7 +377,7 @@ namespace NorlaDor
             }
         }
 
-        private void threadcallsaveH(Object dd)
+        private void saveReadingsH(Object state)
         {
             try {
                 // local  variables

@@ -27,66 +27,66 @@ namespace NorlaDor
 			var userCulture = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = invariant;
 
-			var arrDtst = QuamerixData.ColumnsHeaders.Split(',');
-			var cmData = new List<QuamerixData>(QuamerixDataCollection).ToArray();
+			var colHeaders = QuamerixData.ColumnsHeaders.Split(',');
+			var readings = new List<QuamerixData>(QuamerixDataCollection).ToArray();
 
-			var objRdr = new StringBuilder(cmData.Length * 14 * 5);
+			var strBuilder = new StringBuilder(readings.Length * 14 * 5);
 
-			objRdr.Append("Job Description:").Append(",").Append(LocationList.Text);
-			objRdr.AppendLine();
+			strBuilder.Append("Job Description:").Append(",").Append(LocationList.Text);
+			strBuilder.AppendLine();
 
-			arrDtst[0] = Properties.Resources.JobNumberHeading;
-			arrDtst[1] = Properties.Resources.DateTimeHeading;
-			arrDtst[4] = Properties.Resources.HeadingRH;
+			colHeaders[0] = Properties.Resources.JobNumberHeading;
+			colHeaders[1] = Properties.Resources.DateTimeHeading;
+			colHeaders[4] = Properties.Resources.HeadingRH;
 			if (Settings.Default.TemperatureInCelsius)
 			{
-				arrDtst[5] = Properties.Resources.TaiDegCHeading;
-				arrDtst[6] = Properties.Resources.TdewDegCHeading;
-				arrDtst[7] = Properties.Resources.TsIRDegCHeading;
-				arrDtst[8] = Properties.Resources.TsDegCHeading;
-				arrDtst[9] = Properties.Resources.EnthalpykiloJouleskgHeading;
-				arrDtst[10] = Properties.Resources.ABSHumidityGramsPerkgHeading;
-				arrDtst[11] = Properties.Resources.VapourPressureKiloPascalsHeading;
-				arrDtst[12] = Properties.Resources.TdiffDegCHeading;
+				colHeaders[5] = Properties.Resources.TaiDegCHeading;
+				colHeaders[6] = Properties.Resources.TdewDegCHeading;
+				colHeaders[7] = Properties.Resources.TsIRDegCHeading;
+				colHeaders[8] = Properties.Resources.TsDegCHeading;
+				colHeaders[9] = Properties.Resources.EnthalpykiloJouleskgHeading;
+				colHeaders[10] = Properties.Resources.ABSHumidityGramsPerkgHeading;
+				colHeaders[11] = Properties.Resources.VapourPressureKiloPascalsHeading;
+				colHeaders[12] = Properties.Resources.TdiffDegCHeading;
 			}
 			else
 			{
-				arrDtst[5] = Properties.Resources.TaiDegFHeading;
-				arrDtst[6] = Properties.Resources.TdewDegFHeading;
-				arrDtst[7] = Properties.Resources.TsIRDegFHeading;
-				arrDtst[8] = Properties.Resources.TsDegFHeading;
-				arrDtst[9] = Properties.Resources.EnthalpyBtuPerPoundHeading;
-				arrDtst[10] = Properties.Resources.ABSHumidityGramsPerPoundHeading;
-				arrDtst[11] = Properties.Resources.VapourPressureInInchesOfMercury;
-				arrDtst[12] = Properties.Resources.TdiffDegFHeading;
+				colHeaders[5] = Properties.Resources.TaiDegFHeading;
+				colHeaders[6] = Properties.Resources.TdewDegFHeading;
+				colHeaders[7] = Properties.Resources.TsIRDegFHeading;
+				colHeaders[8] = Properties.Resources.TsDegFHeading;
+				colHeaders[9] = Properties.Resources.EnthalpyBtuPerPoundHeading;
+				colHeaders[10] = Properties.Resources.ABSHumidityGramsPerPoundHeading;
+				colHeaders[11] = Properties.Resources.VapourPressureInInchesOfMercury;
+				colHeaders[12] = Properties.Resources.TdiffDegFHeading;
 			}
 
-			for (int i = 0; i < arrDtst.Length; i++)
+			for (int i = 0; i < colHeaders.Length; i++)
 			{
-				objRdr.Append(arrDtst[i]).Append(",");
+				strBuilder.Append(colHeaders[i]).Append(",");
 			}
-			objRdr.AppendLine();
-			for (int i = 0; i < cmData.Length; i++)
+			strBuilder.AppendLine();
+			for (int i = 0; i < readings.Length; i++)
 			{
-				objRdr.Append(cmData[i].JobNumber).Append(",");
-				if (cmData[i].DATETIMEInStringFormat != null)
-					objRdr.Append(cmData[i].DATETIMEInStringFormat);
-				objRdr.Append(",");
-				objRdr.Append(cmData[i].Rel).Append(",");
-				objRdr.Append(cmData[i].Wme).Append(",");
-				objRdr.Append(cmData[i].Rh).Append(",");
-				objRdr.Append(cmData[i].Tair).Append(",");
-				objRdr.Append(cmData[i].Tdew).Append(",");
-				objRdr.Append(cmData[i].TsIR).Append(",");
-				objRdr.Append(cmData[i].Ts).Append(",");
-				objRdr.Append(cmData[i].Enthalpy).Append(",");
-				objRdr.Append(cmData[i].AbsHumidity).Append(",");
-				objRdr.Append(cmData[i].VapourPressure).Append(",");
-				objRdr.Append(cmData[i].Tdiff).Append(",");
-				objRdr.AppendLine(cmData[i].SerialNo.ToString());
+				strBuilder.Append(readings[i].JobNumber).Append(",");
+				if (readings[i].DATETIMEInStringFormat != null)
+					strBuilder.Append(readings[i].DATETIMEInStringFormat);
+				strBuilder.Append(",");
+				strBuilder.Append(readings[i].Rel).Append(",");
+				strBuilder.Append(readings[i].Wme).Append(",");
+				strBuilder.Append(readings[i].Rh).Append(",");
+				strBuilder.Append(readings[i].Tair).Append(",");
+				strBuilder.Append(readings[i].Tdew).Append(",");
+				strBuilder.Append(readings[i].TsIR).Append(",");
+				strBuilder.Append(readings[i].Ts).Append(",");
+				strBuilder.Append(readings[i].Enthalpy).Append(",");
+				strBuilder.Append(readings[i].AbsHumidity).Append(",");
+				strBuilder.Append(readings[i].VapourPressure).Append(",");
+				strBuilder.Append(readings[i].Tdiff).Append(",");
+				strBuilder.AppendLine(readings[i].SerialNo.ToString());
 			}
 			Thread.CurrentThread.CurrentCulture = userCulture;
-			return objRdr.ToString();
+			return strBuilder.ToString();
 		}
 
 		private void saveLocationList()
@@ -106,7 +106,7 @@ namespace NorlaDor
 		{
 			SaveAsFile();
 		}
-		private void threadcall(object dd)
+		private void exportReadingsToCsv(object state)
 		{
 			try
 			{
@@ -121,70 +121,70 @@ namespace NorlaDor
 
 				if (csvSaveFileDialog.ShowDialog().GetValueOrDefault() == true)
 				{
-					var arrDtst = QuamerixData.ColumnsHeaders.Split(',');
-					var cmData = new List<QuamerixData>(QuamerixDataCollection).ToArray();
+					var colHeaders = QuamerixData.ColumnsHeaders.Split(',');
+					var readings = new List<QuamerixData>(QuamerixDataCollection).ToArray();
 
-					var objRdr = new StringBuilder(cmData.Length * 14 * 5);
+					var strBuilder = new StringBuilder(readings.Length * 14 * 5);
 
-					objRdr.Append("Job Description:").Append(",").Append(jobDescription);
-					objRdr.AppendLine();
+					strBuilder.Append("Job Description:").Append(",").Append(jobDescription);
+					strBuilder.AppendLine();
 
-					arrDtst[0] = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
-					arrDtst[1] = Properties.Resources.ResourceManager.GetString("DateTimeHeading");
-					arrDtst[4] = Properties.Resources.ResourceManager.GetString("HeadingRH");
-					arrDtst[13] = Properties.Resources.ResourceManager.GetString("SerialNoHeading");
+					colHeaders[0] = Properties.Resources.ResourceManager.GetString("JobNumberHeading");
+					colHeaders[1] = Properties.Resources.ResourceManager.GetString("DateTimeHeading");
+					colHeaders[4] = Properties.Resources.ResourceManager.GetString("HeadingRH");
+					colHeaders[13] = Properties.Resources.ResourceManager.GetString("SerialNoHeading");
 					if (Settings.Default.TemperatureInCelsius)
 					{
-						arrDtst[5] = Properties.Resources.ResourceManager.GetString("TaiDegCHeading");
-						arrDtst[6] = Properties.Resources.ResourceManager.GetString("TdewDegCHeading");
-						arrDtst[7] = Properties.Resources.ResourceManager.GetString("TsIRDegCHeading");
-						arrDtst[8] = Properties.Resources.ResourceManager.GetString("TsDegCHeading");
-						arrDtst[9] = Properties.Resources.ResourceManager.GetString("EnthalpykiloJouleskgHeading");
-						arrDtst[10] = Properties.Resources.ResourceManager.GetString("ABSHumidityGramsPerkgHeading");
-						arrDtst[11] = Properties.Resources.ResourceManager.GetString("VapourPressureKiloPascalsHeading");
-						arrDtst[12] = Properties.Resources.ResourceManager.GetString("TdiffDegCHeading");
+						colHeaders[5] = Properties.Resources.ResourceManager.GetString("TaiDegCHeading");
+						colHeaders[6] = Properties.Resources.ResourceManager.GetString("TdewDegCHeading");
+						colHeaders[7] = Properties.Resources.ResourceManager.GetString("TsIRDegCHeading");
+						colHeaders[8] = Properties.Resources.ResourceManager.GetString("TsDegCHeading");
+						colHeaders[9] = Properties.Resources.ResourceManager.GetString("EnthalpykiloJouleskgHeading");
+						colHeaders[10] = Properties.Resources.ResourceManager.GetString("ABSHumidityGramsPerkgHeading");
+						colHeaders[11] = Properties.Resources.ResourceManager.GetString("VapourPressureKiloPascalsHeading");
+						colHeaders[12] = Properties.Resources.ResourceManager.GetString("TdiffDegCHeading");
 					}
 					else
 					{
-						arrDtst[5] = Properties.Resources.ResourceManager.GetString("TaiDegFHeading");
-						arrDtst[6] = Properties.Resources.ResourceManager.GetString("TdewDegFHeading");
-						arrDtst[7] = Properties.Resources.ResourceManager.GetString("TsIRDegFHeading");
-						arrDtst[8] = Properties.Resources.ResourceManager.GetString("TsDegFHeading");
-						arrDtst[9] = Properties.Resources.ResourceManager.GetString("EnthalpyBtuPerPoundHeading");
-						arrDtst[10] = Properties.Resources.ResourceManager.GetString("ABSHumidityGramsPerPoundHeading");
-						arrDtst[11] = Properties.Resources.ResourceManager.GetString("VapourPressureInInchesOfMercury");
-						arrDtst[12] = Properties.Resources.ResourceManager.GetString("TdiffDegFHeading");
+						colHeaders[5] = Properties.Resources.ResourceManager.GetString("TaiDegFHeading");
+						colHeaders[6] = Properties.Resources.ResourceManager.GetString("TdewDegFHeading");
+						colHeaders[7] = Properties.Resources.ResourceManager.GetString("TsIRDegFHeading");
+						colHeaders[8] = Properties.Resources.ResourceManager.GetString("TsDegFHeading");
+						colHeaders[9] = Properties.Resources.ResourceManager.GetString("EnthalpyBtuPerPoundHeading");
+						colHeaders[10] = Properties.Resources.ResourceManager.GetString("ABSHumidityGramsPerPoundHeading");
+						colHeaders[11] = Properties.Resources.ResourceManager.GetString("VapourPressureInInchesOfMercury");
+						colHeaders[12] = Properties.Resources.ResourceManager.GetString("TdiffDegFHeading");
 					}
 
-					for (int i = 0; i < arrDtst.Length - 1; i++)
+					for (int i = 0; i < colHeaders.Length - 1; i++)
 					{
-						objRdr.Append(arrDtst[i]).Append(",");
+						strBuilder.Append(colHeaders[i]).Append(",");
 					}
-					objRdr.AppendLine();
-					for (int i = 0; i < cmData.Length; i++)
+					strBuilder.AppendLine();
+					for (int i = 0; i < readings.Length; i++)
 					{
-						objRdr.Append(cmData[i].JobNumber.Value.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						if (cmData[i].DATETIMEInStringFormat != null)
-							objRdr.Append(cmData[i].DATETIMEInStringFormat.ToString(enUSCulture));
-						objRdr.Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Rel.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Wme.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Rh.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Tair.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Tdew.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].TsIR.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Ts.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Enthalpy.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].AbsHumidity.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].VapourPressure.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.Append(cmData[i].Tdiff.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
-						objRdr.AppendLine(cmData[i].SerialNo.ToString(enUSCulture));
+						strBuilder.Append(readings[i].JobNumber.Value.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						if (readings[i].DATETIMEInStringFormat != null)
+							strBuilder.Append(readings[i].DATETIMEInStringFormat.ToString(enUSCulture));
+						strBuilder.Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Rel.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Wme.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Rh.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Tair.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Tdew.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].TsIR.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Ts.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Enthalpy.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].AbsHumidity.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].VapourPressure.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.Append(readings[i].Tdiff.ToString(enUSCulture)).Append(','.ToString(enUSCulture));
+						strBuilder.AppendLine(readings[i].SerialNo.ToString(enUSCulture));
 					}
 
 					System.IO.Stream objStream = csvSaveFileDialog.OpenFile();
 					using (StreamWriter objWrt = new StreamWriter(objStream))
 					{
-						objWrt.Write(objRdr.ToString());
+						objWrt.Write(strBuilder.ToString());
 						objWrt.Close();
 					}
 					objStream.Close();

@@ -15,7 +15,7 @@ namespace NorlaDor
     internal partial class DataViewsPage : Page
     {
         string jobDescription = null;
-        private Thread objThread1;
+        private Thread saveThread;
         private const char dataDelimiter = ',';
         private Charting.Series[] GraphSeries;
 
