@@ -35,9 +35,9 @@ namespace NorlaDor
         /// </summary>
         internal static bool IsDeviceConnected = false;
         /// <summary>   
-        /// Boolean if Day/Month Format is different in csv File
+        /// Temperature unit chosen in the hardware settings, true for Celsius; Savepending stores it
         /// </summary>
-        internal static bool tempvalue;
+        internal static bool TemperatureInCelsius;
         /// <summary>   
         ///  SerialNumber read from the DeviceInfo File while Device Configuration
         /// </summary>
@@ -64,10 +64,9 @@ namespace NorlaDor
         /// </summary>
         internal static string H2CsvFile = string.Empty;
         /// <summary>
-        /// Filename for the MMS-2 Device on which device configuration is applied.
-        /// To be logged with Device Info.
+        /// Kind of the opened CSV file: "MMS2CsvFile" or "H2CsvFile".
         /// </summary>
-        internal static string MMS2CsvFile = string.Empty;
+        internal static string CsvFileType = string.Empty;
         /// <summary>
         /// The new software comment
         /// </summary>

@@ -44,7 +44,7 @@ namespace NorlaDor
         {
             if (App.deviceNo == "8800" || App.deviceNo == "9800")
             {
-                if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                 {
                     System.Windows.Point pt = new System.Windows.Point(0, 0);
                     pt.X = 0;
@@ -91,7 +91,7 @@ namespace NorlaDor
                     }
 
                 }
-                else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                 {
                     System.Windows.Point p1 = new System.Windows.Point(0, 0);
                     p1.X = 0;
@@ -186,7 +186,7 @@ namespace NorlaDor
             }
             else if (App.deviceNo == "7750")
             {
-                if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                 {
                     System.Windows.Point pt = new System.Windows.Point(0, 0);
                     pt.X = 0;
@@ -232,7 +232,7 @@ namespace NorlaDor
                     }
 
                 }
-                else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                 {
                     System.Windows.Point p1 = new System.Windows.Point(0, 0);
                     p1.X = 0;
@@ -326,7 +326,7 @@ namespace NorlaDor
             }
             else
             {
-                if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                 {
                     System.Windows.Point pt = new System.Windows.Point(0, 0);
                     pt.X = 0;
@@ -373,7 +373,7 @@ namespace NorlaDor
                     }
 
                 }
-                else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                 {
                     System.Windows.Point p1 = new System.Windows.Point(0, 0);
                     p1.X = 0;

@@ -1,7 +1,7 @@
 /*
  * Builds a CSV export of the page's recorded readings and writes it to a file the user picks in a
  * save dialog. exportToCsv picks one of eight export blocks using App.deviceNo and, for imported
- * CSV data, App.MMS2CsvFile. Each block uses one of two pairings: QuamerixDataCollection with the
+ * CSV data, App.CsvFileType. Each block uses one of two pairings: QuamerixDataCollection with the
  * QuamerixData.ColumnsHeaders template, or QuamerixDataCollectionH with
  * QuamerixDataH.ColumnsHeadersH. Every block builds the whole text in memory first: a job
  * description line, then a header row relabelled from resources for the Celsius or Fahrenheit
@@ -41,10 +41,10 @@ namespace NorlaDor
             // the last group.
             if (App.deviceNo == "8800" || App.deviceNo == "9800")
             {
-                // This block runs only when the data came from a CSV import and App.MMS2CsvFile is
+                // This block runs only when the data came from a CSV import and App.CsvFileType is
                 // exactly "MMS2CsvFile". When fromCsvFile is false the string is never compared,
                 // and control passes to the last else of this group.
-                if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                 {
                     // Everything from creating the dialog to closing the stream sits inside this
                     // try. A failure anywhere, such as a header template too short for the indexes
@@ -228,7 +228,7 @@ namespace NorlaDor
                         objevent.Set();
                     }
                 }
-                else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                 {
                     // Runs for 8800/9800 when the imported file type is exactly "H2CsvFile". It
                     // exports QuamerixDataCollectionH using the QuamerixDataH.ColumnsHeadersH
@@ -510,7 +510,7 @@ namespace NorlaDor
             {
                 // For 7750 with an MMS2CsvFile import, the block uses the fourteen-cell
                 // QuamerixData layout with Rel and Wme, the same as the 8800/9800 non-import case.
-                if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                 {
                     // As in every block, the try covers the dialog through the file close.
                     try
@@ -633,7 +633,7 @@ namespace NorlaDor
                         objevent.Set();
                     }
                 }
-                else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                 {
                     // For 7750 with an H2CsvFile import, the block uses QuamerixDataCollectionH and
                     // the H template, with twelve cells per row.
@@ -880,7 +880,7 @@ namespace NorlaDor
                 // H2CsvFile import takes the H2 export below; every other document, including
                 // one that did not come from a CSV file, takes the MMS export, so objevent is
                 // always set.
-                if (!(App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile"))
+                if (!(App.fromCsvFile && App.CsvFileType == "H2CsvFile"))
                 {
                     // The try covers the dialog through the file close.
                     try
@@ -1000,7 +1000,7 @@ namespace NorlaDor
                         objevent.Set();
                     }
                 }
-                else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                 {
                     // Any other device with an H2CsvFile import: the QuamerixDataH collection and
                     // template, with twelve cells per row.

@@ -46,11 +46,11 @@ namespace NorlaDor
             switch ((Views)TabContainer.SelectedIndex)
             {
                 case Views.DataView:
-                    if (App.fromCsvFile  && App.MMS2CsvFile == "MMS2CsvFile")
+                    if (App.fromCsvFile  && App.CsvFileType == "MMS2CsvFile")
                     {
                         printDataGridCSV();
                     }
-                    else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                    else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                     {
                         printDataGridCsvH();
                     }

@@ -106,11 +106,11 @@ namespace NorlaDor
                     Cursor = Cursors.Wait;
                     try
                     {
-                        if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                        if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                         {
                             createGraphMMS();
                         }
-                        else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                        else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                         {
                             createGraphH();
                         }
@@ -160,11 +160,11 @@ namespace NorlaDor
                     }
                     else
                     {
-                        if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile")
+                        if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile")
                         {
                             CreateReportMMS();
                         }
-                        else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile")
+                        else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile")
                         {
                             CreateReportH();
                         }

@@ -848,7 +848,7 @@ namespace NorlaDor
         public MainWindow()
         {
             InitializeComponent();
-            App.tempvalue = NorlaDor.Properties.Settings.Default.TemperatureInCelsius;
+            App.TemperatureInCelsius = NorlaDor.Properties.Settings.Default.TemperatureInCelsius;
             setGuiCaptions();
             moveLargeLogFile();
             SetCompanyNameAndLogo();
@@ -1001,15 +1001,15 @@ namespace NorlaDor
                     if (!App.IsDeviceConnected)
                     {
                         createNewGrid();
-                        App.MMS2CsvFile = "MMS2CsvFile";
+                        App.CsvFileType = "MMS2CsvFile";
                     }
                     else if(App.deviceNo == "8800" ||App.deviceNo == "9800")
                     {
-                        if(App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
+                        if(App.fromCsvFile && App.CsvFileType == "MMS2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
                         {
                             createNewGrid();
                         }
-                        else if(App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
+                        else if(App.fromCsvFile && App.CsvFileType == "H2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
                         {
                             createNewGridH();
                         }
@@ -1020,11 +1020,11 @@ namespace NorlaDor
                     }
                     else if(App.deviceNo == "7750")
                     {
-                        if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
+                        if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
                         {
                             createNewGrid();
                         }
-                        else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
+                        else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
                         {
                             createNewGridH();
                         }
@@ -1035,11 +1035,11 @@ namespace NorlaDor
                     }
                     else
                     {
-                        if (App.fromCsvFile && App.MMS2CsvFile == "MMS2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
+                        if (App.fromCsvFile && App.CsvFileType == "MMS2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
                         {
                             createNewGrid();
                         }
-                        else if (App.fromCsvFile && App.MMS2CsvFile == "H2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
+                        else if (App.fromCsvFile && App.CsvFileType == "H2CsvFile" && !string.IsNullOrWhiteSpace(fileName))
                         {
                             createNewGridH();
                         }
@@ -1186,7 +1186,7 @@ namespace NorlaDor
                 {
                     GrpahCurrentResultsMenu.IsEnabled = true;
                     App.fromCsvFile = true;
-                    App.MMS2CsvFile = "H2CsvFile";
+                    App.CsvFileType = "H2CsvFile";
                     quamerixDevice.SetDatalistH(dataViewsPage.QuamerixDataCollectionH);
                     dataViewsPage.dataGrid.DataSource = dataViewsPage.QuamerixDataCollectionH;
                     string[] datarow = QuamerixDataH.ColumnsHeadersH.Split(',');
@@ -1195,7 +1195,7 @@ namespace NorlaDor
                 if (columns >= 14)
                 {
                     GrpahCurrentResultsMenu.IsEnabled = true;
-                    App.MMS2CsvFile = "MMS2CsvFile";
+                    App.CsvFileType = "MMS2CsvFile";
                     App.fromCsvFile = true;
                     quamerixDevice.SetDatalist(dataViewsPage.QuamerixDataCollection);
                     dataViewsPage.dataGrid.DataSource = dataViewsPage.QuamerixDataCollection;

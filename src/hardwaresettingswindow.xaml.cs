@@ -206,7 +206,7 @@ namespace NorlaDor
         {
             DeviceTime.Text = App.GetDeviceTime;
             InstrumentSerialNumberText.Content = App.SerialNumber;
-            if (App.tempvalue)
+            if (App.TemperatureInCelsius)
             {
                 TemperatureSettingsCelsius.IsChecked = true;
             }
@@ -510,7 +510,7 @@ namespace NorlaDor
         {
             try
             {
-                Properties.Settings.Default.TemperatureInCelsius = App.tempvalue;
+                Properties.Settings.Default.TemperatureInCelsius = App.TemperatureInCelsius;
                 Properties.Settings.Default.Save();
             }
             catch (Exception ex)
@@ -522,7 +522,7 @@ namespace NorlaDor
         {
             if (TemperatureSettingsCelsius.IsChecked.Value != Properties.Settings.Default.TemperatureInCelsius)
             {
-                App.tempvalue = TemperatureSettingsCelsius.IsChecked.Value;
+                App.TemperatureInCelsius = TemperatureSettingsCelsius.IsChecked.Value;
                 App.TemperatureSettingsChanged = true;
                 MessageBox.Show(NorlaDor.Properties.Resources.ResetMessage, NorlaDor.Properties.Resources.MessageCaption, MessageBoxButton.OK, MessageBoxImage.Asterisk);
             }
