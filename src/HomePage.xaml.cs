@@ -415,10 +415,10 @@ namespace NorlaDor
 
                         string path = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location).ToString();
 
-                        string fieetoread = path + "\\AllFWSoftware\\" + AllFwXMLFile;
-                        if (File.Exists(fieetoread))
+                        string fileToRead = path + "\\AllFWSoftware\\" + AllFwXMLFile;
+                        if (File.Exists(fileToRead))
                         {
-                            xmlTextReader = new XmlTextReader(fieetoread);
+                            xmlTextReader = new XmlTextReader(fileToRead);
                             xmlTextReader.DtdProcessing = DtdProcessing.Ignore;
                             xmlTextReader.MoveToContent();
                             string elementName = string.Empty;

@@ -757,7 +757,7 @@ namespace NorlaDor
                 SendSettings = quamerixDevice.getLogPointer();
                 uiMemoryAvialbleForLog = BitConverter.ToUInt32(SendSettings, 0);
                 uiMaxRecordCountSet = (UInt16)(uiStopAfter / uiLogInterval);
-                uiMaxRecordCountSetFromMemory = (UInt16)((131071 - uiMemoryAvialbleForLog) / MAX_LOG_RECORD_SIZE);
+                uiMaxRecordCountSetFromMemory = (UInt16)(((UInt32)LOG_SETUP_MAX_LIMITS.MAX_MEMORY_FOR_STORAGE - uiMemoryAvialbleForLog) / MAX_LOG_RECORD_SIZE);
                 string message;
                 if (uiMaxRecordCountSet > uiMaxRecordCountSetFromMemory)
                 {
