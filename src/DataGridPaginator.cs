@@ -78,7 +78,7 @@ namespace NorlaDor
         {
             get
             {
-                return (int)Math.Ceiling((double)this.rows / (double)this.rowsPerPage);
+                return (int)Math.Ceiling((double)this.rows / this.rowsPerPage);
             }
         }
 
