@@ -608,7 +608,7 @@ namespace NorlaDor
                     }
                 }
 
-                int mraSpaceCount = 0;
+                int recordByteCount = 0;
                 temp.Clear();
 
                 //logic to filter and add 80 bytes from all data captured including
@@ -624,23 +624,23 @@ namespace NorlaDor
                             }
                             else
                             {
-                                mraSpaceCount = 0;
+                                recordByteCount = 0;
                                 temp.Clear();
                                 continue;
                             }
                         }
                     }
                     temp.Add(TempEepromList2[i]);
-                    if (TempEepromList2[i] == Convert.ToByte(0x0A))
+                    if (TempEepromList2[i] == 0x0A)
                     {
-                        if (mraSpaceCount > maxDataByteLengthMMS3)
+                        if (recordByteCount > maxDataByteLengthMMS3)
                         {
                             List<byte> tempClone = new List<byte>();
                             foreach (byte b in temp)
                             {
                                 tempClone.Add(b);
                             }
-                            mraSpaceCount = 0;
+                            recordByteCount = 0;
                             temp.Clear();
                             bool flag = false;
                             for (int j = 0; j < tempClone.Count; j++)
@@ -648,25 +648,25 @@ namespace NorlaDor
                                 if (j + 2 < tempClone.Count && tempClone[j] == header1 && tempClone[j + 1] == header2 && tempClone[j + 2] == header3)
                                 {
                                     flag = true;
-                                    mraSpaceCount = 0;
+                                    recordByteCount = 0;
                                     temp.Clear();
                                 }
                                 if (flag)
                                 {
                                     temp.Add(tempClone[j]);
-                                    mraSpaceCount++;
+                                    recordByteCount++;
                                 }
                             }
                         }
-                        if (mraSpaceCount == 79 || mraSpaceCount == 80)
+                        if (recordByteCount == 79 || recordByteCount == 80)
                         {
                             ListMMS3.AddRange(temp);
                             temp.Clear();
-                            mraSpaceCount = 0;
+                            recordByteCount = 0;
                         }
                     }
                     else
-                        mraSpaceCount++;
+                        recordByteCount++;
                 }
 
                 for (int i = 0; i < ListMMS3.Count; i++)
