@@ -709,7 +709,6 @@ namespace NorlaDor
             int tempLength = 0;
             bool loop = true;
             byte[] addr = new byte[4];
-            byte[] responseData = new byte[maxDataByteLength];
             while (loop)
             {
                 if (noOfBytesStored < 255)
@@ -753,7 +752,6 @@ namespace NorlaDor
             int tempLength = 0;
             bool loop = true;
             byte[] addr = new byte[4];
-            byte[] responseData = new byte[maxDataByteLength];
             while (loop)
             {
                 if (noOfBytesStored < 0xC0)
@@ -798,7 +796,6 @@ namespace NorlaDor
             int tempLength = 0;
             bool loop = true;
             byte[] addr = new byte[4];
-            byte[] responseData = new byte[maxDataByteLengthMMS3];
             
             while (loop)
             {
